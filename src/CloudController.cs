@@ -1,0 +1,216 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Spawns cloudNumber sprites spread across ±length and wraps each one back to the start edge once
+/// it leaves the GUI camera view.
+/// </summary>
+public class CloudController : MonoBehaviour
+{
+    public bool canFlipV;
+
+    public Sprite[] cloudSprites;
+
+    public int cloudNumber = 8;
+
+    public float minScale = 0.5f;
+
+    public float maxScale = 2f;
+
+    public float minAspectFactor = 1f;
+
+    public float maxAspectFactor = 1.8f;
+
+    public float maxSpeed = 0.2f;
+
+    public bool canFlipH = true;
+
+    public Color spriteColor = Color.white;
+
+    public float minAlpha = 0.8f;
+
+    public float maxAlpha = 1f;
+
+    public float length = 25f;
+
+    public float height = 12f;
+
+    public float globalScale = 1f;
+
+    private SpriteRenderer[] _activeClouds;
+
+    private float[] _activeCloudSpeeds;
+
+    private float _rand;
+
+    public float _curr;
+
+    public Vector3 moveDirection;
+
+    public float zoomTime = 2f;
+
+    public float zoomFactor = 1.5f;
+
+    private Vector2 cameraBounds;
+
+    private bool _zooming;
+
+    private void Awake()
+    {
+        // Half-extents of the GUI camera's view, recorded once; later changes to aspect or size
+        // are not picked up.
+        this.cameraBounds = new Vector2(GUIManager.instance.guiCamera.orthographicSize * GUIManager.instance.guiCamera.aspect, GUIManager.instance.guiCamera.orthographicSize);
+        this._activeClouds = new SpriteRenderer[this.cloudNumber];
+        this._activeCloudSpeeds = new float[this.cloudNumber];
+        this._rand = 13160.4f;
+        this._curr = UnityEngine.Random.Range(0f, 65535f);
+        // Splits the 2·length width into equal slots, one per cloud, with random jitter of up to
+        // half a slot; e.g. length 25 and 8 clouds gives 6.25 per slot.
+        float num = this.length * 2f / (float)this.cloudNumber;
+        for (int i = 0; i < this.cloudNumber; i++)
+        {
+            GameObject gameObject = new GameObject();
+            gameObject.layer = base.gameObject.layer;
+            gameObject.transform.parent = base.transform;
+            gameObject.transform.rotation = Quaternion.identity;
+            this._activeClouds[i] = gameObject.AddComponent<SpriteRenderer>();
+            this._activeClouds[i].sprite = this.cloudSprites[UnityEngine.Random.Range(0, this.cloudSprites.Length)];
+            Vector3 position = default(Vector3);
+            position = new Vector3();
+            if (this.maxSpeed > 0f)
+            {
+                position.x = -this.length + (float)i * num + num * 0.5f * UnityEngine.Random.value;
+            }
+            else
+            {
+                position.x = this.length - (float)i * num - num * 0.5f * UnityEngine.Random.value;
+            }
+            position.y = Mathf.PerlinNoise(this._rand, (float)i * this._rand + this._curr) * this.height;
+            if (UnityEngine.Random.value > 0.5f)
+            {
+                position.y *= -1f;
+            }
+            position.z = 0f;
+            this._activeClouds[i].transform.localPosition = position;
+            // Scale and speed share one noise value, so bigger clouds move faster: speed =
+            // maxSpeed · scale / maxScale.
+            float num2 = Mathf.Lerp(this.minScale, this.maxScale, Mathf.PerlinNoise(this._rand, (this._curr += UnityEngine.Random.value) * (float)i));
+            Vector3 vector = Vector3.one * num2;
+            this._activeCloudSpeeds[i] = this.maxSpeed * (num2 / this.maxScale);
+            vector.x *= UnityEngine.Random.Range(this.minAspectFactor, this.maxAspectFactor);
+            if (this.canFlipH && UnityEngine.Random.value > 0.5f)
+            {
+                vector.x *= -1f;
+            }
+            if (this.canFlipV && UnityEngine.Random.value > 0.5f)
+            {
+                vector.y *= -1f;
+            }
+            // Applies num2 twice, so a starting cloud is scaled by num2 squared, while a recycled
+            // cloud uses globalScale instead.
+            this._activeClouds[i].transform.localScale = vector * num2;
+            // spriteColor is a shared field and its alpha is overwritten for each cloud.
+            this.spriteColor.a = UnityEngine.Random.Range(this.minAlpha, this.maxAlpha);
+            this._activeClouds[i].color = this.spriteColor;
+        }
+    }
+
+    private IEnumerator ZoomCoroutine(float scale, float time)
+    {
+        this._zooming = true;
+        float currentFactor = 1f;
+        float elapsed = 0f;
+        float percent = 0f;
+        // Scales are relative to the current globalScale, so the result stays right after earlier
+        // zooms; time must be positive or percent divides by zero.
+        float targetScale = scale / this.globalScale;
+        List<Vector3> actualScale = new List<Vector3>();
+        SpriteRenderer[] array = this._activeClouds;
+        foreach (SpriteRenderer spriteRenderer in array)
+        {
+            actualScale.Add(spriteRenderer.transform.localScale);
+        }
+        while (percent < 1f)
+        {
+            percent = elapsed / time;
+            currentFactor = Mathf.Lerp(1f, targetScale, percent);
+            for (int i = 0; i < this._activeClouds.Length; i++)
+            {
+                this._activeClouds[i].transform.localScale = actualScale[i] * currentFactor;
+            }
+            yield return null;
+            elapsed += Time.deltaTime;
+        }
+        actualScale = null;
+        // Recorded only once the zoom ends; overlapping zooms each read the old globalScale.
+        this.globalScale = scale;
+        this._zooming = false;
+        yield break;
+    }
+
+    public void Zoom(float scale, float time)
+    {
+        base.StartCoroutine(this.ZoomCoroutine(scale, time));
+    }
+
+    private void Update()
+    {
+        for (int i = 0; i < this._activeClouds.Length; i++)
+        {
+            // Wrapping is only done for positive maxSpeed; with zero or negative speed, clouds
+            // drift without being recycled.
+            if (this.maxSpeed > 0f)
+            {
+                Bounds bounds = this._activeClouds[i].bounds;
+                if (bounds.min.x > this.cameraBounds.x || this._activeClouds[i].bounds.min.y > this.cameraBounds.y)
+                {
+                    this._activeClouds[i].sprite = this.cloudSprites[UnityEngine.Random.Range(0, this.cloudSprites.Length)];
+                    float num = Mathf.Lerp(this.minScale, this.maxScale, Mathf.PerlinNoise(this._rand, this._curr += UnityEngine.Random.value));
+                    Vector3 vector = Vector3.one * num;
+                    this._activeCloudSpeeds[i] = this.maxSpeed * (num / this.maxScale);
+                    vector.x *= UnityEngine.Random.Range(this.minAspectFactor, this.maxAspectFactor);
+                    if (this.canFlipH && UnityEngine.Random.value > 0.5f)
+                    {
+                        vector.x *= -1f;
+                    }
+                    if (this.canFlipV && UnityEngine.Random.value > 0.5f)
+                    {
+                        vector.y *= -1f;
+                    }
+                    this._activeClouds[i].transform.localScale = vector * this.globalScale;
+                    this.spriteColor.a = UnityEngine.Random.Range(this.minAlpha, this.maxAlpha);
+                    this._activeClouds[i].color = this.spriteColor;
+                    Vector3 vector2 = default(Vector3);
+                    vector2 = new Vector3();
+                    if (this.maxSpeed > 0f)
+                    {
+                        vector2.x = -this.length;
+                    }
+                    else
+                    {
+                        vector2.x = this.length;
+                    }
+                    vector2.y = this._activeClouds[i].transform.localPosition.y;
+                    vector2.z = 0f;
+                    this._activeClouds[i].transform.localPosition = vector2;
+                    vector2 = this._activeClouds[i].transform.position;
+                    // Moves the cloud back by its bounds extent so it re-enters from fully
+                    // off-screen.
+                    vector2 -= base.transform.right * this._activeClouds[i].bounds.extents.magnitude;
+                    this._activeClouds[i].transform.position = vector2;
+                    continue;
+                }
+            }
+            this._activeClouds[i].transform.localPosition += Vector3.right * this._activeCloudSpeeds[i] * Time.deltaTime;
+        }
+    }
+
+    private void OnDrawGizmosSelected()
+    {
+        Matrix4x4 matrix4x = Matrix4x4.TRS(base.transform.position, base.transform.rotation, base.transform.lossyScale);
+        Gizmos.matrix = matrix4x;
+        Gizmos.DrawWireCube(Vector3.zero, new Vector3(this.length * 2f, this.height * 2f, 1f));
+    }
+}

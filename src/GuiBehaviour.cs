@@ -1,0 +1,31 @@
+using UnityEngine;
+
+/// <summary>
+/// A thin wrapper over the GameObject's active state. Subclasses can override it to show or hide in
+/// another way.
+/// </summary>
+public class GuiBehaviour : MonoBehaviour {
+
+	[SerializeField]
+	protected bool _inputActive;
+    public bool inputActive
+    {
+        get { return _inputActive; }
+        set { _inputActive = value; }
+    }
+
+	public virtual bool activeSelf
+	{
+		get { return gameObject.activeSelf; }
+	}
+
+	public virtual bool activeInHierarchy
+	{
+		get { return gameObject.activeInHierarchy; }
+	}
+
+	public virtual void SetGuiActive(bool value)
+	{
+		gameObject.SetActive(value);
+	}
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+public class PriceTag : MonoBehaviour {
+	
+	void Start () {
+		// An empty price means prices have not arrived. They are requested after a connection
+		// check, and the label updates when they are fetched.
+		if(SnakeStore.instance.charTokenProduct.priceValue!=string.Empty)
+		{
+			TextMesh text = GetComponent<TextMesh>();
+			text.text = SnakeStore.instance.charTokenProduct.priceValue;
+		}
+		else
+		{
+			SnakeStore.instance.CheckConnection(delegate(bool result){
+				if(result) {
+					SnakeStore.instance.CheckPrices();
+				}
+			});
+			SnakeStore.instance.OnPriceFetched += UpdatePriceTag;
+		}
+	}
+	
+	void UpdatePriceTag(IAPProduct[] products)
+	{
+		TextMesh text = GetComponent<TextMesh>();
+		text.text = SnakeStore.instance.charTokenProduct.priceValue;
+	}
+}
