@@ -1,0 +1,21 @@
+// Stand-in for the Unity engine: a scene load in the background; it finishes once activation is allowed.
+namespace UnityEngine
+{
+    public class AsyncOperation : YieldInstruction
+    {
+        internal bool done;
+        internal System.Action load;
+
+        public bool allowSceneActivation = true;
+
+        public bool isDone
+        {
+            get { return done; }
+        }
+
+        public float progress
+        {
+            get { return done ? 1f : 0.9f; }
+        }
+    }
+}

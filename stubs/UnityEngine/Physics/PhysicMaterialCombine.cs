@@ -1,0 +1,11 @@
+// Stand-in for the Unity engine: how two friction values combine.
+namespace UnityEngine
+{
+    public enum PhysicMaterialCombine
+    {
+        Average = 0,
+        Multiply = 1,
+        Minimum = 2,
+        Maximum = 3
+    }
+}

@@ -1,0 +1,34 @@
+// Stand-in for the Unity engine: the quality levels; nothing is drawn, so a level only keeps its number.
+namespace UnityEngine
+{
+    public static class QualitySettings
+    {
+        private static readonly string[] _names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
+        private static int _level = 3;
+
+        public static string[] names
+        {
+            get { return (string[])_names.Clone(); }
+        }
+
+        public static int GetQualityLevel()
+        {
+            return _level;
+        }
+
+        public static void SetQualityLevel( int index )
+        {
+            SetQualityLevel( index, true );
+        }
+
+        public static void SetQualityLevel( int index, bool applyExpensiveChanges )
+        {
+            _level = Mathf.Clamp( index, 0, _names.Length - 1 );
+        }
+
+        public static void IncreaseLevel( bool applyExpensiveChanges )
+        {
+            SetQualityLevel( _level + 1, applyExpensiveChanges );
+        }
+    }
+}

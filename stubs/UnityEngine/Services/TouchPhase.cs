@@ -1,0 +1,12 @@
+// Stand-in for the Unity engine: the phase of a finger on the screen.
+namespace UnityEngine
+{
+    public enum TouchPhase
+    {
+        Began,
+        Moved,
+        Stationary,
+        Ended,
+        Canceled
+    }
+}
