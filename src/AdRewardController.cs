@@ -63,7 +63,7 @@ public class AdRewardController : MonoBehaviour {
 			_prizeGameObject.transform.localRotation = Quaternion.identity;
 			_prizeGameObject.transform.localScale = Vector3.one;
 			
-			AlbeTix.Store.Product product = SnakeStore.instance.FindProduct("char" + prizeName);
+			BxLib.Store.Product product = SnakeStore.instance.FindProduct("char" + prizeName);
 			// The character is granted and equipped at price 0 as soon as the popup shows, before
 			// any button is pressed.
 			SnakeStore.instance.BuyProduct( product, 0, true);

@@ -1,4 +1,7 @@
-// Stand-in for the Unity player: the scenes of the build, made in code instead of loaded from files.
+// Stand-in for the Unity player: the scenes of the build, made in code instead of loaded from files,
+// and the helpers the builders share. Art (sprites, clips, materials, fonts) is a blank placeholder.
+using System;
+using System.Reflection;
 using UnityEngine;
 
 namespace Player
@@ -7,7 +10,34 @@ namespace Player
     {
         public static void Register()
         {
-            Engine.RegisterScene( 0, "Loading", () => { } );
+            Engine.RegisterScene( 0, "Loading", LoadingScene.Build );
+            Engine.RegisterScene( 1, "Boot", () => { } );
+        }
+
+        // A named object with the given components, under a parent when one is given.
+        public static GameObject Make( string name, Transform parent, params Type[] components )
+        {
+            GameObject go = new GameObject( name, components );
+            if ( parent != null )
+            {
+                go.transform.SetParent( parent, false );
+            }
+            return go;
+        }
+
+        // Sets a serialized field, as the scene file would, at any access level.
+        public static void Set( object target, string field, object value )
+        {
+            for ( Type t = target.GetType(); t != null; t = t.BaseType )
+            {
+                FieldInfo f = t.GetField( field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly );
+                if ( f != null )
+                {
+                    f.SetValue( target, value );
+                    return;
+                }
+            }
+            throw new MissingFieldException( target.GetType().Name, field );
         }
     }
 }

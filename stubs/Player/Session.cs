@@ -14,6 +14,7 @@ namespace Player
     {
         private readonly TextWriter _out;
         private readonly Dictionary<TextMesh, string> _texts = new Dictionary<TextMesh, string>();
+        private readonly Dictionary<TextMesh, float> _printed = new Dictionary<TextMesh, float>();
         private string _state = string.Empty;
         public bool quit;
 
@@ -91,14 +92,14 @@ namespace Player
                         throw new FormatException();
                     }
                     Input.PressKey( KeyCode.Escape );
-                    Engine.Frame();
+                    Frame();
                     break;
                 case "pause":
                     Engine.ApplicationPause( true );
                     break;
                 case "resume":
                     Engine.ApplicationPause( false );
-                    Engine.Frame();
+                    Frame();
                     break;
                 case "show":
                     Show();
@@ -132,7 +133,7 @@ namespace Player
             int frames = Mathf.Max( 1, Mathf.RoundToInt( seconds / Engine.step ) );
             for ( int i = 0; i < frames && !Engine.quitRequested; i++ )
             {
-                Engine.Frame();
+                Frame();
             }
         }
 
@@ -145,15 +146,15 @@ namespace Player
         private void Press( Vector2 position, float seconds )
         {
             Input.SetTouches( Finger( position, Vector2.zero, TouchPhase.Began ) );
-            Engine.Frame();
+            Frame();
             int frames = Mathf.RoundToInt( seconds / Engine.step );
             for ( int i = 0; i < frames; i++ )
             {
                 Input.SetTouches( Finger( position, Vector2.zero, TouchPhase.Stationary ) );
-                Engine.Frame();
+                Frame();
             }
             Input.SetTouches( Finger( position, Vector2.zero, TouchPhase.Ended ) );
-            Engine.Frame();
+            Frame();
             Input.SetTouches();
         }
 
@@ -214,17 +215,17 @@ namespace Player
         {
             const int steps = 8;
             Input.SetTouches( Finger( from, Vector2.zero, TouchPhase.Began ) );
-            Engine.Frame();
+            Frame();
             Vector2 last = from;
             for ( int i = 1; i <= steps; i++ )
             {
                 Vector2 p = Vector2.Lerp( from, to, (float)i / steps );
                 Input.SetTouches( Finger( p, p - last, TouchPhase.Moved ) );
-                Engine.Frame();
+                Frame();
                 last = p;
             }
             Input.SetTouches( Finger( to, Vector2.zero, TouchPhase.Ended ) );
-            Engine.Frame();
+            Frame();
             Input.SetTouches();
         }
 
@@ -254,19 +255,32 @@ namespace Player
             }
         }
 
-        // Prints the label texts that changed on active objects and the game state when it changed.
+        // Prints the label texts that changed on active objects and the game state when it changed. Between
+        // commands a label is printed at most twice a second, so a running count shows its steps.
         public void Report()
+        {
+            Report( true );
+        }
+
+        private void Report( bool all )
         {
             foreach ( TextMesh tm in UnityEngine.Object.FindObjectsOfType<TextMesh>() )
             {
                 string old;
-                if ( !_texts.TryGetValue( tm, out old ) || old != tm.text )
+                float printed;
+                if ( _texts.TryGetValue( tm, out old ) && old == tm.text )
                 {
-                    _texts[tm] = tm.text;
-                    if ( !string.IsNullOrEmpty( tm.text ) || old != null )
-                    {
-                        _out.WriteLine( "text " + PathOf( tm.transform ) + ": \"" + tm.text + "\"" );
-                    }
+                    continue;
+                }
+                if ( !all && _printed.TryGetValue( tm, out printed ) && Time.unscaledTime - printed < 0.5f )
+                {
+                    continue;
+                }
+                _texts[tm] = tm.text;
+                _printed[tm] = Time.unscaledTime;
+                if ( !string.IsNullOrEmpty( tm.text ) || old != null )
+                {
+                    _out.WriteLine( "text " + PathOf( tm.transform ) + ": \"" + tm.text + "\"" );
                 }
             }
             string state = GameStateManager.instance == null ? string.Empty : GameStateManager.instance.state.ToString();
@@ -275,6 +289,12 @@ namespace Player
                 _state = state;
                 _out.WriteLine( "state: " + state );
             }
+        }
+
+        private void Frame()
+        {
+            Engine.Frame();
+            Report( false );
         }
     }
 }

@@ -96,16 +96,19 @@ namespace UnityEngine
             return index;
         }
 
-        /// <summary>Replaces the key at index; returns its new index in time order.</summary>
+        /// <summary>
+        /// Replaces the key at index; returns its new index in time order. When another key already
+        /// sits at key.time, the new key keeps the old key's time instead.
+        /// </summary>
         public int MoveKey( int index, Keyframe key )
         {
+            Keyframe old = m_Keys[index];
             m_Keys.RemoveAt( index );
             int newIndex = AddKey( key );
             if ( newIndex < 0 )
             {
-                // A key already sits at that time: keep the old one (Unity keeps the curve unchanged).
+                key.time = old.time;
                 m_Keys.Insert( index, key );
-                SortKeys();
                 return index;
             }
             return newIndex;

@@ -1,0 +1,26 @@
+// Stands in for the maker's store currency (BxLib.Store.Currency): an in-game money balance.
+
+namespace BxLib.Store
+{
+    /// <summary>
+    /// An in-game currency and how much of it the player holds; the store that owns it changes
+    /// the stock.
+    /// </summary>
+    public class Currency
+    {
+        private readonly string _id;
+
+        public Currency(string id, float stock)
+        {
+            _id = id;
+            this.stock = stock;
+        }
+
+        public string id
+        {
+            get { return _id; }
+        }
+
+        public float stock { get; set; }
+    }
+}

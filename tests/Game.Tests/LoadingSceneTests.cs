@@ -1,0 +1,23 @@
+using System.IO;
+using Player;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class LoadingSceneTests : World
+    {
+        [Fact]
+        public void TheLoadingScreenShowsTheLibraryTextThenLoadsSceneOne()
+        {
+            StringWriter output = new StringWriter();
+            Session session = new Session( output, 1 );
+            session.Start();
+            session.Do( "wait 0.5" );
+            Assert.Contains( "text StartText: \"lblGameStart\"", output.ToString() );
+            Assert.DoesNotContain( "scene: Boot", output.ToString() );
+
+            session.Do( "wait 2" );
+            Assert.Contains( "scene: Boot", output.ToString() );
+        }
+    }
+}
