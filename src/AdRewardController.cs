@@ -81,7 +81,7 @@ public class AdRewardController : MonoBehaviour {
 			// first, so repeated taps act once.
 			_inputActive = true;
 		}));
-		SoundManager.instance.PlayUI(AudioControl.AUDIOUI.STORE_0 );
+		SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.STORE_0 );
 	}
 	
 	void OnDisable()
@@ -97,7 +97,7 @@ public class AdRewardController : MonoBehaviour {
 	{
 		if(_inputActive) {
 			_inputActive = false;
-			SoundManager.instance.PlayUI(AudioControl.AUDIOUI.OPTION_2 );
+			SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2 );
 			if( _prizeType == 1 ) {
 				PrefsManager.instance.SetSelectedChar(_prizeName);
 				PrefsManager.instance.SaveSelectedChar();
@@ -150,7 +150,7 @@ public class AdRewardController : MonoBehaviour {
 	{
 		if(_inputActive) {
 			_inputActive = false;
-			SoundManager.instance.PlayUI(AudioControl.AUDIOUI.OPTION_2 );
+			SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2 );
 			if( _prizeType == 0 ) {
 				SnakeStore.instance.GiveCash(Common.adRewardCoins);
 				FindObjectOfType<GameOverController>().UpdateButtonPosition();

@@ -123,7 +123,7 @@ public class CameraAnimator : MonoBehaviour
         yield break;
     }
 
-    public void ZoomSize(float size, float time, Action callback)
+    public void ZoomSize(float size, float time, Action callback = null)
     {
         base.StopAllCoroutines();
         base.StartCoroutine(this.ZoomSizeCoroutine(size, time, callback));
@@ -161,7 +161,7 @@ public class CameraAnimator : MonoBehaviour
         yield break;
     }
 
-    public void ResetCamera(float time, Action callback)
+    public void ResetCamera(float time, Action callback = null)
     {
         base.StopAllCoroutines();
         base.StartCoroutine(this.ResetCameraCoroutine(time, callback));
@@ -195,7 +195,7 @@ public class CameraAnimator : MonoBehaviour
         yield break;
     }
 
-    public void SetGameCamera(float time, Action callback)
+    public void SetGameCamera(float time, Action callback = null)
     {
         base.StopAllCoroutines();
         base.StartCoroutine(this.SetGameCameraCoroutine(time, callback));

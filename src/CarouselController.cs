@@ -470,7 +470,7 @@ public class CarouselController : MonoBehaviour, IBXListener
             return;
         }
 
-        SoundManager.instance.PlayUI(UISounds.ScrollChange);
+        SoundManager.instance.PlayUI((int)UISounds.ScrollChange);
 
         for (int i = 0; i < _characters.Length; i++)
         {
@@ -565,7 +565,7 @@ public class CarouselController : MonoBehaviour, IBXListener
         // not cleared the press.
         if (chara == _lastCharacterPressed)
         {
-            SoundManager.instance.PlayUI(UISounds.CharaSelectedChange);
+            SoundManager.instance.PlayUI((int)UISounds.CharaSelectedChange);
 
             // Products are found by the "char" prefix plus the object name.
             Product char_product = SnakeStore.instance.FindProduct("char" + chara.name);

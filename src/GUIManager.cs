@@ -145,11 +145,11 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		}
 	}
 
-	public void ShowPopUp(string titleKey, string messageKey, bool showCancel, PopUpController.PopupCallbackDelegate callback)
+	public void ShowPopUp(string titleKey, string messageKey, bool showCancel = false, PopUpController.PopupCallbackDelegate buttonAction = null)
 	{
 		if(!isPopUpMessageShowing)
 		{
-			popUpWindow.ShowPopUp(titleKey, messageKey, showCancel, callback);
+			popUpWindow.ShowPopUp(titleKey, messageKey, showCancel, buttonAction);
 		}
 	}
 
@@ -475,7 +475,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 	/// </summary>
 	public void ShowMoney(float time = 0.5f)
 	{
-		if(GUIAnimationState.Showing != moneyDisplay.animationState && GUIAnimationState.Showed != moneyDisplay.animationState)
+		if(GUIAnimationState.Showing != moneyDisplay.animationState && GUIAnimationState.Shown != moneyDisplay.animationState)
 		{
 			StartCoroutine(moneyDisplay.FadeInCoroutine(0.5f));
 		}
@@ -483,7 +483,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 
 	public void HideMoney(float time = 0.5f)
 	{
-		if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Showed == moneyDisplay.animationState)
+		if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Shown == moneyDisplay.animationState)
 		{
 			StartCoroutine(moneyDisplay.FadeOutCoroutine(0.5f));
 		}
@@ -502,7 +502,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		case GameState.MainMenu:
 			SoundManager.instance.PlayMenuMusic(0);
 
-			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Showed == moneyDisplay.animationState)
+			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Shown == moneyDisplay.animationState)
 			{
                 StartCoroutine(moneyDisplay.FadeOutCoroutine(0.5f));
 			}
@@ -521,7 +521,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		case GameState.WorldSelection:
 			SoundManager.instance.PlayMenuMusic(0);
 
-			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Showed == moneyDisplay.animationState)
+			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Shown == moneyDisplay.animationState)
 			{
 				StartCoroutine(moneyDisplay.FadeOutCoroutine(0.5f));
 			}
@@ -538,7 +538,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		case GameState.InGame:
 			SoundManager.instance.PlayInGameMusic();
 
-			if(GUIAnimationState.Showed != moneyDisplay.animationState && GUIAnimationState.Showing != moneyDisplay.animationState)
+			if(GUIAnimationState.Shown != moneyDisplay.animationState && GUIAnimationState.Showing != moneyDisplay.animationState)
 			{
                 StartCoroutine(moneyDisplay.FadeInCoroutine(0.5f));
             }
@@ -552,7 +552,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 			}
 			break;
 		case GameState.Paused:
-			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Showed == moneyDisplay.animationState)
+			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Shown == moneyDisplay.animationState)
 			{
                 StartCoroutine(moneyDisplay.FadeOutCoroutine(0.5f));
 			}
@@ -562,7 +562,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		case GameState.PreGameOver:
 			break;
 		case GameState.GameOver:
-			if(GUIAnimationState.Showed != moneyDisplay.animationState && GUIAnimationState.Showing != moneyDisplay.animationState)
+			if(GUIAnimationState.Shown != moneyDisplay.animationState && GUIAnimationState.Showing != moneyDisplay.animationState)
 			{
                 StartCoroutine(moneyDisplay.FadeInCoroutine(0.5f));
 			}
@@ -572,7 +572,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		case GameState.CharaSelection:
 			SoundManager.instance.PlayMenuMusic(0);
 
-			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Showed == moneyDisplay.animationState)
+			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Shown == moneyDisplay.animationState)
 			{
                 StartCoroutine(moneyDisplay.FadeOutCoroutine(0.5f));
 			}
@@ -581,14 +581,14 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		case GameState.CharaSpin:
 			SoundManager.instance.PlayMenuMusic(0);
 
-			if(GUIAnimationState.Showed != moneyDisplay.animationState && GUIAnimationState.Showing != moneyDisplay.animationState)
+			if(GUIAnimationState.Shown != moneyDisplay.animationState && GUIAnimationState.Showing != moneyDisplay.animationState)
 			{
                 StartCoroutine(moneyDisplay.FadeInCoroutine(0.5f));
 			}
 			ChangeSceneGUI("CharaWinScene", GUIType.CharaSpin, callback);
 			break;
 		case GameState.CharaWon:
-			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Showed == moneyDisplay.animationState)
+			if(GUIAnimationState.Showing == moneyDisplay.animationState || GUIAnimationState.Shown == moneyDisplay.animationState)
 			{
                 StartCoroutine(moneyDisplay.FadeOutCoroutine(0.5f));
 			}

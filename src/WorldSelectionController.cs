@@ -319,7 +319,7 @@ public class WorldSelectionController : GuiBehaviour
 
                         //Show sucess purchased message
                         GUIManager.instance.ShowPopUp("inappBoughtSuccessTitle", "inappBoughtSuccessMessage", false,
-                            PopUpController.ButtonType.OK + index);
+                            3 + index, null);
                     }
                     _waitingForPurchase = false;
                 }))
@@ -332,7 +332,7 @@ public class WorldSelectionController : GuiBehaviour
             {
                 //Show popup user has no connection
                 GUIManager.instance.ShowPopUp("connectionErrorTitle", "connectionErrorMessage", false,
-                    PopUpController.ButtonType.RETRY, (bool result) =>
+                    7, (bool result) =>
                     {
                         //Stop waiting once the popup is answered
                         _waitingForPurchase = false;
@@ -401,7 +401,7 @@ public class WorldSelectionController : GuiBehaviour
                     if (remainingPrize > 1)
                     {
                         GUIManager.instance.ShowPopUp("lblPopUpWorldLockedTitle", "lblPopUpWorld1Locked", true,
-                            PopUpController.ButtonType.YESNO, (bool result) =>
+                            4, (bool result) =>
                             {
                                 if (result)
                                 {
@@ -413,7 +413,7 @@ public class WorldSelectionController : GuiBehaviour
                     else
                     {
                         GUIManager.instance.ShowPopUp("lblPopUpWorldLockedTitle", "lblPopUpWorld1LockedSingle", true,
-                            PopUpController.ButtonType.YESNO, (bool result) =>
+                            4, (bool result) =>
                             {
                                 if (result)
                                 {
@@ -427,7 +427,7 @@ public class WorldSelectionController : GuiBehaviour
                 {
                     //score world
                     GUIManager.instance.ShowPopUp("lblPopUpWorldLockedTitle", "lblPopUpWorld2Locked", true,
-                        PopUpController.ButtonType.OK + 2, (bool result) =>
+                        5, (bool result) =>
                         {
                             if (result)
                             {
