@@ -2147,7 +2147,7 @@ public class Game : MonoBehaviour
         // defaults, start is 0.3 * 0.85 = 0.255, so moveRate 0.155 gives (0.255 - 0.155) / 0.1 =
         // 1.
         Color colorUp = guideColorGradient.Evaluate((startMoveRate * 0.85f - moveRate) / minMoveRate);
-        for(int i = 0; i < _guideList.Count; i++)
+        for(int i = 0; i < _guideList.Count && i < _theSnake.NodeCount; i++)
         {
             _guideList[i].transform.position = new Vector3(_theSnake.GetNode(i).position.x, 0, _theSnake.GetNode(i).position.y);
             // Alpha fades from 1 at the head towards 0.25 at the tail. Example: node 2 of 4 gets

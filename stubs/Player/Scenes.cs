@@ -8,10 +8,16 @@ namespace Player
 {
     public static class Scenes
     {
+        // Unity's built-in UI layer: GUI buttons, raycast from the "GUI Camera".
+        public const int UILayer = 5;
+        // The board's floor, which bombs and followers raycast down to.
+        public const int GroundLayer = 8;
+
         public static void Register()
         {
             Engine.RegisterScene( 0, "Loading", LoadingScene.Build );
-            Engine.RegisterScene( 1, "Boot", () => { } );
+            Engine.RegisterScene( 1, "Boot", BootScene.Build );
+            Engine.RegisterScene( 2, "Game", GameScene.Build );
         }
 
         // A named object with the given components, under a parent when one is given.
