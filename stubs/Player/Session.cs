@@ -234,9 +234,60 @@ namespace Player
             return t.parent == null ? t.gameObject.name : PathOf( t.parent ) + "/" + t.gameObject.name;
         }
 
-        // The active objects with their positions, colliders and texts.
+        // The board as the Game scene holds it, one line a row, the top row first: H head, o body,
+        // F food, # obstacle, $ coin, M moving cash, I ice, L lightning, B bomb, + edge, . empty.
+        public static string[] Board()
+        {
+            Game game = UnityEngine.Object.FindObjectOfType<Game>();
+            System.Reflection.FieldInfo field = typeof( Game ).GetField( "gameMatrix", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic );
+            Array matrix = game == null ? null : field.GetValue( game ) as Array;
+            if ( matrix == null )
+            {
+                return new string[0];
+            }
+            const string marks = ".Ho#F$+LBMI";
+            char[,] cells = new char[matrix.GetLength( 0 ), matrix.GetLength( 1 )];
+            for ( int y = 0; y < cells.GetLength( 1 ); y++ )
+            {
+                for ( int x = 0; x < cells.GetLength( 0 ); x++ )
+                {
+                    object cell = matrix.GetValue( x, y );
+                    cells[x, y] = marks[(int)cell.GetType().GetField( "code" ).GetValue( cell )];
+                }
+            }
+            // The snake is kept apart from the board's cells.
+            Snake snake = typeof( Game ).GetField( "_theSnake", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic ).GetValue( game ) as Snake;
+            if ( snake != null )
+            {
+                foreach ( Snake.SnakeNode node in snake.GetNodes() )
+                {
+                    PositionVector p = node.position;
+                    if ( node.initialized && p.x >= 0 && p.y >= 0 && p.x < cells.GetLength( 0 ) && p.y < cells.GetLength( 1 ) )
+                    {
+                        cells[p.x, p.y] = node == snake.GetNode( 0 ) ? 'H' : 'o';
+                    }
+                }
+            }
+            List<string> rows = new List<string>();
+            for ( int y = cells.GetLength( 1 ) - 1; y >= 0; y-- )
+            {
+                char[] row = new char[cells.GetLength( 0 )];
+                for ( int x = 0; x < row.Length; x++ )
+                {
+                    row[x] = cells[x, y];
+                }
+                rows.Add( new string( row ) );
+            }
+            return rows.ToArray();
+        }
+
+        // The board, then the active objects with their positions, colliders and texts.
         private void Show()
         {
+            foreach ( string row in Board() )
+            {
+                _out.WriteLine( "board " + row );
+            }
             foreach ( Transform t in UnityEngine.Object.FindObjectsOfType<Transform>() )
             {
                 Vector3 p = t.position;

@@ -2,7 +2,7 @@ using System.IO;
 using Player;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class PlayerTests : World
     {

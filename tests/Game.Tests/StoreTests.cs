@@ -2,7 +2,7 @@ using BxLib.Store;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests
+namespace GameTests
 {
     public class StoreTests : World
     {

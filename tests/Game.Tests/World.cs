@@ -1,7 +1,7 @@
 using System.IO;
 using UnityEngine;
 
-namespace Game.Tests
+namespace GameTests
 {
     // A fresh engine world for each test, its PlayerPrefs in a file of its own.
     public abstract class World : System.IDisposable
