@@ -7,6 +7,7 @@ namespace UnityEngine
         public float volume = 1f;
         public bool loop;
         private bool _playing;
+        private bool _paused;
 
         public bool isPlaying
         {
@@ -16,21 +17,26 @@ namespace UnityEngine
         public void Play()
         {
             _playing = clip != null;
+            _paused = false;
         }
 
         public void Stop()
         {
             _playing = false;
+            _paused = false;
         }
 
+        // Only a source that was playing is paused, and only a paused one resumes.
         public void Pause()
         {
+            _paused = _playing;
             _playing = false;
         }
 
         public void UnPause()
         {
-            _playing = clip != null;
+            _playing = _paused;
+            _paused = false;
         }
 
         public void PlayOneShot( AudioClip clip )

@@ -175,7 +175,7 @@ namespace UnityEngine
                         ActivateComponents( g );
                     }
                 }
-                else if ( g.activeSelf )
+                else if ( g == go || g.activeSelf )
                 {
                     foreach ( Component c in g.components.ToArray() )
                     {
@@ -584,6 +584,7 @@ namespace UnityEngine
             SceneLoaded = null;
             Time.Reset();
             Input.Reset();
+            QualitySettings.Reset();
         }
     }
 }

@@ -4,7 +4,8 @@ namespace UnityEngine
     public static class QualitySettings
     {
         private static readonly string[] _names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        private static int _level = 3;
+        private const int DefaultLevel = 3;
+        private static int _level = DefaultLevel;
 
         public static string[] names
         {
@@ -29,6 +30,11 @@ namespace UnityEngine
         public static void IncreaseLevel( bool applyExpensiveChanges )
         {
             SetQualityLevel( _level + 1, applyExpensiveChanges );
+        }
+
+        internal static void Reset()
+        {
+            _level = DefaultLevel;
         }
     }
 }
