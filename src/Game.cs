@@ -3741,6 +3741,12 @@ public class Game : MonoBehaviour
             Time.timeScale = 1;
             ClearField();
         }
+        else if (newState == GameState.GameOver)
+        {
+            // Back from Options opened on the game over screen: the panels shown again wait on
+            // scaled time, which the pause stopped.
+            Time.timeScale = 1;
+        }
     }
     #endregion
 }

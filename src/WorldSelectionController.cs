@@ -584,7 +584,7 @@ public class WorldSelectionController : GuiBehaviour
                          textMesh.UpdateText();
                          textMesh.textMesh.text = textMesh.textMesh.text.Replace("#owned",
                              SnakeStore.instance.GetCharacterOwnedCount().ToString("n0"));
-                         textMesh.textMesh.text = textMesh.textMesh.text.Replace("#needed", "50");
+                         textMesh.textMesh.text = textMesh.textMesh.text.Replace("#needed", Common.world1Price.ToString("n0"));
                          textMesh.textMesh.text = textMesh.textMesh.text.Replace("#charIcon", string.Empty);
                          break;
                      case 2:
