@@ -332,7 +332,9 @@ namespace Player
 
             // buttons[i].parent is the group the code shows, hides and moves to a world y of about 0 to 2.5.
             Transform spin = Offer( "Spin", t, "bt_spin" );
-            AddSprite( "spin-ico", spin );
+            // Beside the button, not under it: the spin alert hangs itself under the icon and raises the
+            // button into itself.
+            AddSprite( "spin-ico", spin.parent );
             Transform money = Offer( "OfferMoney", t, "bt_offer_money" );
             Transform chara = Offer( "OfferChara", t, "bt_offer_chara" );
             Transform charaPivot = Scenes.Make( "CharaPivot", chara ).transform;
@@ -422,6 +424,10 @@ namespace Player
                 plays[i].transform.localPosition = play;
                 plays[i].SetActive( i == 1 );
             }
+            // The cool-down look counts the ad's cool-down down each time it shows, and brings the ad
+            // look up when it is over.
+            GameObject timer = Scenes.Make( "AdTimer", plays[3].transform, typeof( TextMesh ), typeof( AdTimerController ) );
+            Scenes.Set( timer.GetComponent<AdTimerController>(), "adButtonSprite", plays[2] );
             CharaSelectController controller = screen.GetComponent<CharaSelectController>();
             Scenes.Set( controller, "_playButtons", plays );
             Scenes.Set( controller, "_selectAllOn", AddSprite( "SelectAllOn", selectAll.transform ).gameObject );

@@ -18,6 +18,8 @@ namespace Player
             Engine.RegisterScene( 0, "Loading", LoadingScene.Build );
             Engine.RegisterScene( 1, "Boot", BootScene.Build );
             Engine.RegisterScene( 2, "Game", GameScene.Build );
+            Engine.RegisterScene( 3, "CharaSelection", CharaSelectionScene.Build );
+            Engine.RegisterScene( 4, "CharaWinScene", CharaWinScene.Build );
         }
 
         // A named object with the given components, under a parent when one is given.
