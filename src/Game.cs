@@ -222,6 +222,8 @@ public class Game : MonoBehaviour
 
     void OnEnable()
     {
+        SwipeEventManager.Swipe += OnSwipe;
+        SwipeTouchController.Swipe += OnSwipe;
         SwipeTouchController.Touch += OnInGameTouch;
         IngameTouchController.OnInGameTouch += OnInGameTouch;
         DirectionButtonEventManager.ButtonDown += OnSwipe;
@@ -232,6 +234,8 @@ public class Game : MonoBehaviour
 
     void OnDisable()
     {
+        SwipeEventManager.Swipe -= OnSwipe;
+        SwipeTouchController.Swipe -= OnSwipe;
         SwipeTouchController.Touch -= OnInGameTouch;
         IngameTouchController.OnInGameTouch -= OnInGameTouch;
         DirectionButtonEventManager.ButtonDown -= OnSwipe;

@@ -235,12 +235,11 @@ namespace Player
 
             GameObject swipe = Scenes.Make( "SwipeHUD", t, typeof( SwipeEventManager ) );
 
-            // IngameTouchController (on the Game scene's terrain) takes a touch only when the GUI camera
-            // first meets this collider within 22 units, so it covers the screen in front of the buttons.
+            // Its taps find the board point on its own layer, the terrain's. No "TouchUICollider" here:
+            // through it the terrain's IngameTouchController would turn the snake at every touch-down,
+            // before the swipe or tap this scheme reads.
             GameObject swipeTouch = Scenes.Make( "SwipeTouchHUD", t, typeof( SwipeTouchController ) );
-            BoxCollider touchArea = MakeCollider( "TouchUICollider", swipeTouch.transform, Scenes.UILayer );
-            touchArea.transform.localPosition = new Vector3( 0f, 0f, -30f );
-            touchArea.size = new Vector3( 12f, 20f, 0.2f );
+            swipeTouch.layer = Scenes.GroundLayer;
 
             GameObject tap = Scenes.Make( "TapHUD", t, typeof( TapController ) );
 
