@@ -8,17 +8,9 @@ namespace BxLib.Store
     /// </summary>
     public class Currency
     {
-        private readonly string _id;
-
         public Currency(string id, float stock)
         {
-            _id = id;
             this.stock = stock;
-        }
-
-        public string id
-        {
-            get { return _id; }
         }
 
         public float stock { get; set; }

@@ -18,21 +18,9 @@ namespace UnityEngine
             _parameters[name] = value;
         }
 
-        public bool GetBool( string name )
-        {
-            object v;
-            return _parameters.TryGetValue( name, out v ) && (bool)v;
-        }
-
         public void SetInteger( string name, int value )
         {
             _parameters[name] = value;
-        }
-
-        public int GetInteger( string name )
-        {
-            object v;
-            return _parameters.TryGetValue( name, out v ) ? (int)v : 0;
         }
 
         public void SetTrigger( string name )
@@ -43,12 +31,6 @@ namespace UnityEngine
         public void ResetTrigger( string name )
         {
             _triggers.Remove( name );
-        }
-
-        // Not Unity API: whether a trigger is set and not yet reset.
-        public bool IsTriggerSet( string name )
-        {
-            return _triggers.Contains( name );
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo( int layerIndex )

@@ -8,17 +8,14 @@ namespace UnityEngine
         public float emissionRate = 10f;
         public Color startColor = Color.white;
         public float startDelay;
-        public bool isPlaying { get; private set; }
         public int emitted { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
 
         public void Emit( int count )

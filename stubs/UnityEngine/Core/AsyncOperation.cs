@@ -12,10 +12,5 @@ namespace UnityEngine
         {
             get { return done; }
         }
-
-        public float progress
-        {
-            get { return done ? 1f : 0.9f; }
-        }
     }
 }

@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine: a part attached to a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -17,12 +15,6 @@ namespace UnityEngine
             get { return _gameObject == null ? null : _gameObject.transform; }
         }
 
-        public string tag
-        {
-            get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
         public override string name
         {
             get { return _gameObject == null ? base.name : _gameObject.name; }
@@ -32,16 +24,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent( Type type )
-        {
-            return _gameObject.GetComponent( type );
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>()
@@ -59,29 +41,9 @@ namespace UnityEngine
             return _gameObject.GetComponentsInChildren<T>( includeInactive );
         }
 
-        public T GetComponentInParent<T>()
-        {
-            return _gameObject.GetComponentInParent<T>();
-        }
-
-        public bool CompareTag( string tag )
-        {
-            return _gameObject.CompareTag( tag );
-        }
-
-        public void SendMessage( string methodName )
-        {
-            _gameObject.SendMessage( methodName );
-        }
-
         public void SendMessage( string methodName, SendMessageOptions options )
         {
             _gameObject.SendMessage( methodName, options );
-        }
-
-        public void SendMessage( string methodName, object value, SendMessageOptions options = SendMessageOptions.RequireReceiver )
-        {
-            _gameObject.SendMessage( methodName, value, options );
         }
     }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour owner;
-        internal readonly IEnumerator routine;
         private readonly Stack<IEnumerator> _stack = new Stack<IEnumerator>();
         internal bool done;
         internal int lastStepFrame = -1;
@@ -19,7 +18,6 @@ namespace UnityEngine
         internal Coroutine( MonoBehaviour owner, IEnumerator routine )
         {
             this.owner = owner;
-            this.routine = routine;
             _stack.Push( routine );
         }
 

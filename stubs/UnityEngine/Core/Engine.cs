@@ -97,11 +97,6 @@ namespace UnityEngine
             return go;
         }
 
-        public static bool IsPrefab( GameObject go )
-        {
-            return go.transform.root.gameObject.isPrefab;
-        }
-
         // ---- lifecycle ----
 
         internal static void ComponentAdded( Component c )
@@ -375,17 +370,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutine( MonoBehaviour owner, IEnumerator routine )
-        {
-            foreach ( Coroutine c in _coroutines )
-            {
-                if ( ReferenceEquals( c.owner, owner ) && c.routine == routine )
-                {
-                    c.Stop();
-                }
-            }
-        }
-
         internal static void StopAllCoroutines( MonoBehaviour owner )
         {
             if ( ReferenceEquals( owner, null ) )
@@ -416,11 +400,6 @@ namespace UnityEngine
         internal static void CancelInvoke( MonoBehaviour owner, string name )
         {
             _invokes.RemoveAll( i => ReferenceEquals( i.owner, owner ) && ( name == null || i.name == name ) );
-        }
-
-        internal static bool IsInvoking( MonoBehaviour owner, string name )
-        {
-            return _invokes.Any( i => ReferenceEquals( i.owner, owner ) && i.name == name );
         }
 
         // ---- destroy ----
@@ -503,7 +482,6 @@ namespace UnityEngine
         // ---- scenes ----
 
         internal static string loadedLevelName = string.Empty;
-        internal static int loadedLevel = -1;
 
         private static Scene FindScene( int index, string name )
         {
@@ -533,11 +511,6 @@ namespace UnityEngine
             Load( FindScene( index, null ) );
         }
 
-        public static void LoadScene( string name )
-        {
-            Load( FindScene( 0, name ) );
-        }
-
         private static void Load( Scene s )
         {
             if ( s == null )
@@ -551,7 +524,6 @@ namespace UnityEngine
                     DestroyNow( go );
                 }
             }
-            loadedLevel = s.index;
             loadedLevelName = s.name;
             Build( s.build );
             if ( SceneLoaded != null )
@@ -577,7 +549,6 @@ namespace UnityEngine
             _loads.Clear();
             _scenes.Clear();
             exceptions.Clear();
-            loadedLevel = -1;
             loadedLevelName = string.Empty;
             frameCount = 0;
             quitRequested = false;

@@ -181,21 +181,6 @@ namespace UnityEngine
             return Engine.AllGameObjects().FirstOrDefault( go => go.name == name && go.activeInHierarchy );
         }
 
-        public static GameObject FindWithTag( string tag )
-        {
-            return Engine.AllGameObjects().FirstOrDefault( go => go.tag == tag && go.activeInHierarchy );
-        }
-
-        public static GameObject FindGameObjectWithTag( string tag )
-        {
-            return FindWithTag( tag );
-        }
-
-        public void SendMessage( string methodName )
-        {
-            SendMessage( methodName, null, SendMessageOptions.RequireReceiver );
-        }
-
         public void SendMessage( string methodName, SendMessageOptions options )
         {
             SendMessage( methodName, null, options );
@@ -227,14 +212,6 @@ namespace UnityEngine
             if ( !received && options == SendMessageOptions.RequireReceiver )
             {
                 Debug.LogError( "SendMessage " + methodName + " has no receiver on " + name );
-            }
-        }
-
-        public void BroadcastMessage( string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver )
-        {
-            foreach ( Transform t in _transform.Subtree() )
-            {
-                t.gameObject.SendMessage( methodName, value, SendMessageOptions.DontRequireReceiver );
             }
         }
     }

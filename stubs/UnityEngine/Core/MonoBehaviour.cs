@@ -18,11 +18,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine( IEnumerator routine )
-        {
-            Engine.StopCoroutine( this, routine );
-        }
-
         public void StopAllCoroutines()
         {
             Engine.StopAllCoroutines( this );
@@ -46,16 +41,6 @@ namespace UnityEngine
         public void CancelInvoke( string methodName )
         {
             Engine.CancelInvoke( this, methodName );
-        }
-
-        public bool IsInvoking( string methodName )
-        {
-            return Engine.IsInvoking( this, methodName );
-        }
-
-        public static void print( object message )
-        {
-            Debug.Log( message );
         }
     }
 }

@@ -18,11 +18,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public int GetInstanceID()
-        {
-            return _id;
-        }
-
         // A destroyed object compares equal to null and converts to false, as in Unity.
         private static bool IsNull( Object o )
         {
@@ -63,11 +58,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return _id;
-        }
-
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
         }
 
         public static void Destroy( Object obj )
@@ -145,11 +135,6 @@ namespace UnityEngine
                 }
             }
             return found.ToArray();
-        }
-
-        public static Object Instantiate( Object original )
-        {
-            return Cloner.Clone( original, null, null );
         }
 
         public static Object Instantiate( Object original, Vector3 position, Quaternion rotation )

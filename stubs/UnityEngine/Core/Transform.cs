@@ -30,12 +30,6 @@ namespace UnityEngine
             set { _localScale = value; }
         }
 
-        public Vector3 localEulerAngles
-        {
-            get { return _localRotation.eulerAngles; }
-            set { _localRotation = Quaternion.Euler( value ); }
-        }
-
         public Matrix4x4 localToWorldMatrix
         {
             get
@@ -62,12 +56,6 @@ namespace UnityEngine
             set { _localRotation = _parent == null ? value : Quaternion.Inverse( _parent.rotation ) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler( value ); }
-        }
-
         public Vector3 lossyScale
         {
             get
@@ -90,13 +78,11 @@ namespace UnityEngine
         public Vector3 right
         {
             get { return rotation * Vector3.right; }
-            set { rotation = Quaternion.FromToRotation( Vector3.right, value ); }
         }
 
         public Vector3 up
         {
             get { return rotation * Vector3.up; }
-            set { rotation = Quaternion.FromToRotation( Vector3.up, value ); }
         }
 
         // Setting the parent keeps the world position, rotation and scale, as in Unity.
@@ -104,11 +90,6 @@ namespace UnityEngine
         {
             get { return _parent; }
             set { SetParent( value, true ); }
-        }
-
-        public void SetParent( Transform newParent )
-        {
-            SetParent( newParent, true );
         }
 
         public void SetParent( Transform newParent, bool worldPositionStays )
@@ -177,23 +158,6 @@ namespace UnityEngine
             return children[index];
         }
 
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent.children.IndexOf( this );
-        }
-
-        public Transform Find( string name )
-        {
-            foreach ( Transform c in children )
-            {
-                if ( c.gameObject.name == name )
-                {
-                    return c;
-                }
-            }
-            return null;
-        }
-
         public IEnumerator GetEnumerator()
         {
             return new List<Transform>( children ).GetEnumerator();
@@ -212,69 +176,10 @@ namespace UnityEngine
             }
         }
 
-        public bool IsChildOf( Transform parent )
-        {
-            for ( Transform t = this; t != null; t = t._parent )
-            {
-                if ( t == parent )
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
-        public Vector3 TransformPoint( Vector3 p )
-        {
-            return localToWorldMatrix.MultiplyPoint3x4( p );
-        }
-
-        public Vector3 InverseTransformPoint( Vector3 p )
-        {
-            return worldToLocalMatrix.MultiplyPoint3x4( p );
-        }
-
-        public Vector3 TransformDirection( Vector3 d )
-        {
-            return rotation * d;
-        }
-
-        public Vector3 InverseTransformDirection( Vector3 d )
-        {
-            return Quaternion.Inverse( rotation ) * d;
-        }
-
         // Space.Self: the offset is turned by this transform's rotation.
         public void Translate( Vector3 translation )
         {
             position += rotation * translation;
-        }
-
-        public void Translate( float x, float y, float z )
-        {
-            Translate( new Vector3( x, y, z ) );
-        }
-
-        public void Rotate( Vector3 eulerAngles )
-        {
-            localRotation = localRotation * Quaternion.Euler( eulerAngles );
-        }
-
-        public void Rotate( float x, float y, float z )
-        {
-            Rotate( new Vector3( x, y, z ) );
-        }
-
-        public void Rotate( Vector3 axis, float angle )
-        {
-            localRotation = localRotation * Quaternion.AngleAxis( angle, axis );
-        }
-
-        public void RotateAround( Vector3 point, Vector3 axis, float angle )
-        {
-            Quaternion q = Quaternion.AngleAxis( angle, axis );
-            position = point + q * ( position - point );
-            rotation = q * rotation;
         }
 
         // The old two-argument form: turns about a world axis through this transform's own
@@ -296,11 +201,6 @@ namespace UnityEngine
             {
                 rotation = Quaternion.LookRotation( dir, worldUp );
             }
-        }
-
-        public void LookAt( Transform target )
-        {
-            LookAt( target.position );
         }
     }
 }

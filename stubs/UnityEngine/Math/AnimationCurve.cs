@@ -15,28 +15,8 @@ namespace UnityEngine
 
         public AnimationCurve( params Keyframe[] keys )
         {
-            this.keys = keys;
-        }
-
-        /// <summary>A copy of the keys, sorted by time; setting replaces them all.</summary>
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set
-            {
-                m_Keys = new List<Keyframe>( value ?? new Keyframe[0] );
-                SortKeys();
-            }
-        }
-
-        public int length
-        {
-            get { return m_Keys.Count; }
-        }
-
-        public Keyframe this[int index]
-        {
-            get { return m_Keys[index]; }
+            m_Keys = new List<Keyframe>( keys ?? new Keyframe[0] );
+            SortKeys();
         }
 
         private void SortKeys()
@@ -57,66 +37,6 @@ namespace UnityEngine
             {
                 m_Keys.Add( pair.Value );
             }
-        }
-
-        /// <summary>Inserts key in time order; returns its index, or -1 when a key already sits at that time.</summary>
-        public int AddKey( Keyframe key )
-        {
-            int index = 0;
-            while ( index < m_Keys.Count && m_Keys[index].time < key.time )
-            {
-                index++;
-            }
-            if ( index < m_Keys.Count && m_Keys[index].time == key.time )
-            {
-                return -1;
-            }
-            m_Keys.Insert( index, key );
-            return index;
-        }
-
-        /// <summary>
-        /// Inserts a key at (time, value) with smooth tangents: the slope between its neighbours
-        /// when it has two, flat when it is the first or last key. Returns its index, or -1.
-        /// </summary>
-        public int AddKey( float time, float value )
-        {
-            int index = AddKey( new Keyframe( time, value ) );
-            if ( index < 0 )
-            {
-                return index;
-            }
-            if ( index > 0 && index < m_Keys.Count - 1 )
-            {
-                Keyframe prev = m_Keys[index - 1];
-                Keyframe next = m_Keys[index + 1];
-                float slope = ( next.value - prev.value ) / ( next.time - prev.time );
-                m_Keys[index] = new Keyframe( time, value, slope, slope );
-            }
-            return index;
-        }
-
-        /// <summary>
-        /// Replaces the key at index; returns its new index in time order. When another key already
-        /// sits at key.time, the new key keeps the old key's time instead.
-        /// </summary>
-        public int MoveKey( int index, Keyframe key )
-        {
-            Keyframe old = m_Keys[index];
-            m_Keys.RemoveAt( index );
-            int newIndex = AddKey( key );
-            if ( newIndex < 0 )
-            {
-                key.time = old.time;
-                m_Keys.Insert( index, key );
-                return index;
-            }
-            return newIndex;
-        }
-
-        public void RemoveKey( int index )
-        {
-            m_Keys.RemoveAt( index );
         }
 
         /// <summary>
@@ -186,24 +106,6 @@ namespace UnityEngine
             return new AnimationCurve(
                 new Keyframe( timeStart, valueStart, 0f, slope ),
                 new Keyframe( timeEnd, valueEnd, slope, 0f ) );
-        }
-
-        /// <summary>An S-curve from (timeStart, valueStart) to (timeEnd, valueEnd) with flat ends.</summary>
-        public static AnimationCurve EaseInOut( float timeStart, float valueStart, float timeEnd, float valueEnd )
-        {
-            if ( timeStart == timeEnd )
-            {
-                return new AnimationCurve( new Keyframe( timeStart, valueStart ) );
-            }
-            return new AnimationCurve(
-                new Keyframe( timeStart, valueStart, 0f, 0f ),
-                new Keyframe( timeEnd, valueEnd, 0f, 0f ) );
-        }
-
-        /// <summary>A flat line at value from timeStart to timeEnd.</summary>
-        public static AnimationCurve Constant( float timeStart, float timeEnd, float value )
-        {
-            return Linear( timeStart, value, timeEnd, value );
         }
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: Bounds, an axis-aligned bounding box (centre and extents).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Bounds : IEquatable<Bounds>
+    public struct Bounds
     {
         private Vector3 m_Center;
         private Vector3 m_Extents;
@@ -20,35 +19,30 @@ namespace UnityEngine
         public Vector3 center
         {
             get { return m_Center; }
-            set { m_Center = value; }
         }
 
         /// <summary>Full size: twice the extents.</summary>
         public Vector3 size
         {
             get { return m_Extents * 2f; }
-            set { m_Extents = value * 0.5f; }
         }
 
         /// <summary>Half the size.</summary>
         public Vector3 extents
         {
             get { return m_Extents; }
-            set { m_Extents = value; }
         }
 
-        /// <summary>The minimal corner (center - extents); setting it keeps max.</summary>
+        /// <summary>The minimal corner (center - extents).</summary>
         public Vector3 min
         {
             get { return m_Center - m_Extents; }
-            set { SetMinMax( value, max ); }
         }
 
-        /// <summary>The maximal corner (center + extents); setting it keeps min.</summary>
+        /// <summary>The maximal corner (center + extents).</summary>
         public Vector3 max
         {
             get { return m_Center + m_Extents; }
-            set { SetMinMax( min, value ); }
         }
 
         public void SetMinMax( Vector3 min, Vector3 max )
@@ -75,53 +69,6 @@ namespace UnityEngine
         {
             amount *= 0.5f;
             m_Extents += new Vector3( amount, amount, amount );
-        }
-
-        public void Expand( Vector3 amount )
-        {
-            m_Extents += amount * 0.5f;
-        }
-
-        /// <summary>True when point is inside or on the surface.</summary>
-        public bool Contains( Vector3 point )
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return point.x >= lo.x && point.x <= hi.x
-                && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
-        }
-
-        /// <summary>True when the two boxes overlap or touch.</summary>
-        public bool Intersects( Bounds bounds )
-        {
-            Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
-            return aMin.x <= bMax.x && aMax.x >= bMin.x
-                && aMin.y <= bMax.y && aMax.y >= bMin.y
-                && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
-        /// <summary>The point of the box (inside or on its surface) nearest to point.</summary>
-        public Vector3 ClosestPoint( Vector3 point )
-        {
-            Vector3 lo = min;
-            Vector3 hi = max;
-            return new Vector3(
-                Mathf.Clamp( point.x, lo.x, hi.x ),
-                Mathf.Clamp( point.y, lo.y, hi.y ),
-                Mathf.Clamp( point.z, lo.z, hi.z ) );
-        }
-
-        /// <summary>Squared distance from point to the box; 0 inside.</summary>
-        public float SqrDistance( Vector3 point )
-        {
-            return ( ClosestPoint( point ) - point ).sqrMagnitude;
-        }
-
-        public bool IntersectRay( Ray ray )
-        {
-            float distance;
-            return IntersectRay( ray, out distance );
         }
 
         /// <summary>Slab test: true when the ray meets the box; distance along the ray to the entry point (0 when the origin is inside).</summary>
@@ -171,36 +118,6 @@ namespace UnityEngine
             }
             distance = tNear > 0.0 ? (float)tNear : 0f;
             return true;
-        }
-
-        public static bool operator ==( Bounds lhs, Bounds rhs )
-        {
-            return lhs.m_Center == rhs.m_Center && lhs.m_Extents == rhs.m_Extents;
-        }
-
-        public static bool operator !=( Bounds lhs, Bounds rhs )
-        {
-            return !( lhs == rhs );
-        }
-
-        public override bool Equals( object other )
-        {
-            return other is Bounds && Equals( (Bounds)other );
-        }
-
-        public bool Equals( Bounds other )
-        {
-            return m_Center.Equals( other.m_Center ) && m_Extents.Equals( other.m_Extents );
-        }
-
-        public override int GetHashCode()
-        {
-            return m_Center.GetHashCode() ^ ( m_Extents.GetHashCode() << 2 );
-        }
-
-        public override string ToString()
-        {
-            return string.Format( CultureInfo.InvariantCulture, "Center: {0}, Extents: {1}", m_Center, m_Extents );
         }
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: Color, an RGBA colour with float components in 0..1.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -29,53 +28,9 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color( 1f, 1f, 1f, 1f ); } }
-        public static Color black { get { return new Color( 0f, 0f, 0f, 1f ); } }
         public static Color red { get { return new Color( 1f, 0f, 0f, 1f ); } }
-        public static Color green { get { return new Color( 0f, 1f, 0f, 1f ); } }
-        public static Color blue { get { return new Color( 0f, 0f, 1f, 1f ); } }
         public static Color yellow { get { return new Color( 1f, 0.92156863f, 0.015686275f, 1f ); } }
-        public static Color cyan { get { return new Color( 0f, 1f, 1f, 1f ); } }
-        public static Color magenta { get { return new Color( 1f, 0f, 1f, 1f ); } }
         public static Color grey { get { return new Color( 0.5f, 0.5f, 0.5f, 1f ); } }
-        public static Color gray { get { return new Color( 0.5f, 0.5f, 0.5f, 1f ); } }
-        public static Color clear { get { return new Color( 0f, 0f, 0f, 0f ); } }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch ( index )
-                {
-                    case 0: return r;
-                    case 1: return g;
-                    case 2: return b;
-                    case 3: return a;
-                    default: throw new IndexOutOfRangeException( "Invalid Color index!" );
-                }
-            }
-            set
-            {
-                switch ( index )
-                {
-                    case 0: r = value; break;
-                    case 1: g = value; break;
-                    case 2: b = value; break;
-                    case 3: a = value; break;
-                    default: throw new IndexOutOfRangeException( "Invalid Color index!" );
-                }
-            }
-        }
-
-        /// <summary>Perceived brightness (0.299 r + 0.587 g + 0.114 b).</summary>
-        public float grayscale
-        {
-            get { return 0.299f * r + 0.587f * g + 0.114f * b; }
-        }
-
-        public float maxColorComponent
-        {
-            get { return Math.Max( Math.Max( r, g ), b ); }
-        }
 
         public static Color Lerp( Color a, Color b, float t )
         {
@@ -91,78 +46,9 @@ namespace UnityEngine
                 a.a + ( b.a - a.a ) * t );
         }
 
-        public static Color operator +( Color a, Color b )
-        {
-            return new Color( a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a );
-        }
-
-        public static Color operator -( Color a, Color b )
-        {
-            return new Color( a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a );
-        }
-
-        public static Color operator *( Color a, Color b )
-        {
-            return new Color( a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a );
-        }
-
-        public static Color operator *( Color a, float f )
-        {
-            return new Color( a.r * f, a.g * f, a.b * f, a.a * f );
-        }
-
-        public static Color operator *( float f, Color a )
-        {
-            return new Color( a.r * f, a.g * f, a.b * f, a.a * f );
-        }
-
-        public static Color operator /( Color a, float f )
-        {
-            return new Color( a.r / f, a.g / f, a.b / f, a.a / f );
-        }
-
-        /// <summary>Approximate equality, as for vectors: squared distance of the four components below 1e-10.</summary>
-        public static bool operator ==( Color lhs, Color rhs )
-        {
-            float dr = lhs.r - rhs.r;
-            float dg = lhs.g - rhs.g;
-            float db = lhs.b - rhs.b;
-            float da = lhs.a - rhs.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
-        }
-
-        public static bool operator !=( Color lhs, Color rhs )
-        {
-            return !( lhs == rhs );
-        }
-
-        public override bool Equals( object other )
-        {
-            return other is Color && Equals( (Color)other );
-        }
-
         public bool Equals( Color other )
         {
             return r.Equals( other.r ) && g.Equals( other.g ) && b.Equals( other.b ) && a.Equals( other.a );
-        }
-
-        public override int GetHashCode()
-        {
-            return r.GetHashCode() ^ ( g.GetHashCode() << 2 ) ^ ( b.GetHashCode() >> 2 ) ^ ( a.GetHashCode() >> 1 );
-        }
-
-        public override string ToString()
-        {
-            return ToString( "F3" );
-        }
-
-        public string ToString( string format )
-        {
-            return string.Format( CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})",
-                r.ToString( format, CultureInfo.InvariantCulture ),
-                g.ToString( format, CultureInfo.InvariantCulture ),
-                b.ToString( format, CultureInfo.InvariantCulture ),
-                a.ToString( format, CultureInfo.InvariantCulture ) );
         }
     }
 }

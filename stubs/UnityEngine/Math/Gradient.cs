@@ -25,20 +25,6 @@ namespace UnityEngine
             };
         }
 
-        /// <summary>A copy of the colour keys, sorted by time.</summary>
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set { m_ColorKeys = SortedColorKeys( value ); }
-        }
-
-        /// <summary>A copy of the alpha keys, sorted by time.</summary>
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set { m_AlphaKeys = SortedAlphaKeys( value ); }
-        }
-
         public void SetKeys( GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys )
         {
             m_ColorKeys = SortedColorKeys( colorKeys );

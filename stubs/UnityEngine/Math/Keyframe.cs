@@ -30,27 +30,23 @@ namespace UnityEngine
         public float time
         {
             get { return m_Time; }
-            set { m_Time = value; }
         }
 
         public float value
         {
             get { return m_Value; }
-            set { m_Value = value; }
         }
 
         /// <summary>Slope of the curve arriving at this key.</summary>
         public float inTangent
         {
             get { return m_InTangent; }
-            set { m_InTangent = value; }
         }
 
         /// <summary>Slope of the curve leaving this key.</summary>
         public float outTangent
         {
             get { return m_OutTangent; }
-            set { m_OutTangent = value; }
         }
     }
 }

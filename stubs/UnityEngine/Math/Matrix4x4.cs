@@ -1,11 +1,10 @@
 // Stand-in for the Unity engine: Matrix4x4, a 4x4 transformation matrix (column vectors: M * p).
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Matrix4x4 : IEquatable<Matrix4x4>
+    public struct Matrix4x4
     {
         public float m00;
         public float m10;
@@ -27,19 +26,6 @@ namespace UnityEngine
         public static Matrix4x4 zero
         {
             get { return new Matrix4x4(); }
-        }
-
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f;
-                m.m11 = 1f;
-                m.m22 = 1f;
-                m.m33 = 1f;
-                return m;
-            }
         }
 
         /// <summary>Element at row, column.</summary>
@@ -128,52 +114,6 @@ namespace UnityEngine
             return m;
         }
 
-        public void SetTRS( Vector3 pos, Quaternion q, Vector3 s )
-        {
-            this = TRS( pos, q, s );
-        }
-
-        public static Matrix4x4 Translate( Vector3 vector )
-        {
-            return TRS( vector, Quaternion.identity, Vector3.one );
-        }
-
-        public static Matrix4x4 Rotate( Quaternion q )
-        {
-            return TRS( Vector3.zero, q, Vector3.one );
-        }
-
-        public static Matrix4x4 Scale( Vector3 vector )
-        {
-            return TRS( Vector3.zero, Quaternion.identity, vector );
-        }
-
-        /// <summary>OpenGL-style orthographic projection.</summary>
-        public static Matrix4x4 Ortho( float left, float right, float bottom, float top, float zNear, float zFar )
-        {
-            Matrix4x4 m = identity;
-            m.m00 = 2f / ( right - left );
-            m.m11 = 2f / ( top - bottom );
-            m.m22 = -2f / ( zFar - zNear );
-            m.m03 = -( right + left ) / ( right - left );
-            m.m13 = -( top + bottom ) / ( top - bottom );
-            m.m23 = -( zFar + zNear ) / ( zFar - zNear );
-            return m;
-        }
-
-        /// <summary>OpenGL-style perspective projection; fov is the vertical field of view in degrees.</summary>
-        public static Matrix4x4 Perspective( float fov, float aspect, float zNear, float zFar )
-        {
-            float f = 1f / (float)Math.Tan( fov * Mathf.Deg2Rad * 0.5f );
-            Matrix4x4 m = zero;
-            m.m00 = f / aspect;
-            m.m11 = f;
-            m.m22 = ( zFar + zNear ) / ( zNear - zFar );
-            m.m23 = 2f * zFar * zNear / ( zNear - zFar );
-            m.m32 = -1f;
-            return m;
-        }
-
         public static Matrix4x4 operator *( Matrix4x4 lhs, Matrix4x4 rhs )
         {
             Matrix4x4 r = new Matrix4x4();
@@ -186,17 +126,6 @@ namespace UnityEngine
                 }
             }
             return r;
-        }
-
-        /// <summary>Transforms a point with the full matrix, including the projective divide by w.</summary>
-        public Vector3 MultiplyPoint( Vector3 point )
-        {
-            float x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            float y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            float z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            return new Vector3( x * w, y * w, z * w );
         }
 
         /// <summary>Transforms a point by the affine part (rotation, scale, translation) only.</summary>
@@ -215,36 +144,6 @@ namespace UnityEngine
                 m00 * vector.x + m01 * vector.y + m02 * vector.z,
                 m10 * vector.x + m11 * vector.y + m12 * vector.z,
                 m20 * vector.x + m21 * vector.y + m22 * vector.z );
-        }
-
-        public Matrix4x4 transpose
-        {
-            get
-            {
-                Matrix4x4 t = new Matrix4x4();
-                for ( int row = 0; row < 4; row++ )
-                {
-                    for ( int col = 0; col < 4; col++ )
-                    {
-                        t[row, col] = this[col, row];
-                    }
-                }
-                return t;
-            }
-        }
-
-        public static Matrix4x4 Transpose( Matrix4x4 m )
-        {
-            return m.transpose;
-        }
-
-        public float determinant
-        {
-            get
-            {
-                double[] inv;
-                return (float)Cofactors( out inv );
-            }
         }
 
         /// <summary>General 4x4 inverse; the zero matrix when the matrix is singular.</summary>
@@ -266,11 +165,6 @@ namespace UnityEngine
                 }
                 return r;
             }
-        }
-
-        public static Matrix4x4 Inverse( Matrix4x4 m )
-        {
-            return m.inverse;
         }
 
         /// <summary>
@@ -330,74 +224,6 @@ namespace UnityEngine
                 b03, b13, b23, b33
             };
             return det;
-        }
-
-        public bool isIdentity
-        {
-            get { return this == identity; }
-        }
-
-        public static bool operator ==( Matrix4x4 lhs, Matrix4x4 rhs )
-        {
-            for ( int i = 0; i < 16; i++ )
-            {
-                if ( lhs[i] != rhs[i] )
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        public static bool operator !=( Matrix4x4 lhs, Matrix4x4 rhs )
-        {
-            return !( lhs == rhs );
-        }
-
-        public override bool Equals( object other )
-        {
-            return other is Matrix4x4 && Equals( (Matrix4x4)other );
-        }
-
-        public bool Equals( Matrix4x4 other )
-        {
-            for ( int i = 0; i < 16; i++ )
-            {
-                if ( !this[i].Equals( other[i] ) )
-                {
-                    return false;
-                }
-            }
-            return true;
-        }
-
-        public override int GetHashCode()
-        {
-            int h = 0;
-            for ( int i = 0; i < 16; i++ )
-            {
-                h = ( h * 31 ) ^ this[i].GetHashCode();
-            }
-            return h;
-        }
-
-        public override string ToString()
-        {
-            return ToString( "F5" );
-        }
-
-        public string ToString( string format )
-        {
-            System.Text.StringBuilder sb = new System.Text.StringBuilder();
-            for ( int row = 0; row < 4; row++ )
-            {
-                for ( int col = 0; col < 4; col++ )
-                {
-                    sb.Append( this[row, col].ToString( format, CultureInfo.InvariantCulture ) );
-                    sb.Append( col < 3 ? "\t" : "\n" );
-                }
-            }
-            return sb.ToString();
         }
     }
 }

@@ -1,14 +1,11 @@
 // Stand-in for the Unity engine: Quaternion, a unit quaternion representing a rotation.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Quaternion : IEquatable<Quaternion>
+    public struct Quaternion
     {
-        public const float kEpsilon = 1E-06f;
-
         public float x;
         public float y;
         public float z;
@@ -24,55 +21,10 @@ namespace UnityEngine
 
         public static Quaternion identity { get { return new Quaternion( 0f, 0f, 0f, 1f ); } }
 
-        public float this[int index]
-        {
-            get
-            {
-                switch ( index )
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    case 2: return z;
-                    case 3: return w;
-                    default: throw new IndexOutOfRangeException( "Invalid Quaternion index!" );
-                }
-            }
-            set
-            {
-                switch ( index )
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    case 3: w = value; break;
-                    default: throw new IndexOutOfRangeException( "Invalid Quaternion index!" );
-                }
-            }
-        }
-
-        public void Set( float newX, float newY, float newZ, float newW )
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-            w = newW;
-        }
-
         /// <summary>The rotation as Euler angles in degrees, each in [0, 360): the inverse of Euler (Z, then X, then Y).</summary>
         public Vector3 eulerAngles
         {
             get { return ToEulerDegrees( this ); }
-            set { this = Euler( value ); }
-        }
-
-        public Quaternion normalized
-        {
-            get { return Normalize( this ); }
-        }
-
-        public void Normalize()
-        {
-            this = Normalize( this );
         }
 
         public static Quaternion Normalize( Quaternion q )
@@ -177,24 +129,6 @@ namespace UnityEngine
             return new Quaternion( (float)( axis.x * s ), (float)( axis.y * s ), (float)( axis.z * s ), (float)Math.Cos( half ) );
         }
 
-        public void ToAngleAxis( out float angle, out Vector3 axis )
-        {
-            Quaternion q = Normalize( this );
-            double cw = q.w;
-            if ( cw > 1.0 ) cw = 1.0;
-            if ( cw < -1.0 ) cw = -1.0;
-            angle = (float)( 2.0 * Math.Acos( cw ) * ( 180.0 / Math.PI ) );
-            double s = Math.Sqrt( 1.0 - cw * cw );
-            if ( s < 1E-06 )
-            {
-                axis = Vector3.right;
-            }
-            else
-            {
-                axis = new Vector3( (float)( q.x / s ), (float)( q.y / s ), (float)( q.z / s ) );
-            }
-        }
-
         /// <summary>Rotation whose forward (z) axis points along forward and whose up (y) axis is as close to upwards as possible.</summary>
         public static Quaternion LookRotation( Vector3 forward, Vector3 upwards )
         {
@@ -217,16 +151,6 @@ namespace UnityEngine
         public static Quaternion LookRotation( Vector3 forward )
         {
             return LookRotation( forward, Vector3.up );
-        }
-
-        public void SetLookRotation( Vector3 view )
-        {
-            this = LookRotation( view );
-        }
-
-        public void SetLookRotation( Vector3 view, Vector3 up )
-        {
-            this = LookRotation( view, up );
         }
 
         /// <summary>Quaternion of the rotation matrix whose columns are the given orthonormal axes.</summary>
@@ -296,11 +220,6 @@ namespace UnityEngine
             return Normalize( new Quaternion( c.x, c.y, c.z, 1f + dot ) );
         }
 
-        public void SetFromToRotation( Vector3 fromDirection, Vector3 toDirection )
-        {
-            this = FromToRotation( fromDirection, toDirection );
-        }
-
         public static Quaternion Inverse( Quaternion rotation )
         {
             float n = Dot( rotation, rotation );
@@ -316,17 +235,6 @@ namespace UnityEngine
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
         }
 
-        /// <summary>Angle in degrees between two rotations.</summary>
-        public static float Angle( Quaternion a, Quaternion b )
-        {
-            float dot = Math.Min( Math.Abs( Dot( a, b ) ), 1f );
-            if ( dot > 1f - kEpsilon )
-            {
-                return 0f;
-            }
-            return (float)( Math.Acos( dot ) * 2.0 * ( 180.0 / Math.PI ) );
-        }
-
         public static Quaternion Lerp( Quaternion a, Quaternion b, float t )
         {
             return LerpUnclamped( a, b, Mathf.Clamp01( t ) );
@@ -340,47 +248,6 @@ namespace UnityEngine
             }
             float u = 1f - t;
             return Normalize( new Quaternion( a.x * u + b.x * t, a.y * u + b.y * t, a.z * u + b.z * t, a.w * u + b.w * t ) );
-        }
-
-        public static Quaternion Slerp( Quaternion a, Quaternion b, float t )
-        {
-            return SlerpUnclamped( a, b, Mathf.Clamp01( t ) );
-        }
-
-        public static Quaternion SlerpUnclamped( Quaternion a, Quaternion b, float t )
-        {
-            a = Normalize( a );
-            b = Normalize( b );
-            double dot = Dot( a, b );
-            if ( dot < 0.0 )
-            {
-                b = new Quaternion( -b.x, -b.y, -b.z, -b.w );
-                dot = -dot;
-            }
-            if ( dot > 0.9995 )
-            {
-                return LerpUnclamped( a, b, t );
-            }
-            if ( dot > 1.0 ) dot = 1.0;
-            double theta = Math.Acos( dot );
-            double sinTheta = Math.Sin( theta );
-            double wa = Math.Sin( ( 1.0 - t ) * theta ) / sinTheta;
-            double wb = Math.Sin( t * theta ) / sinTheta;
-            return Normalize( new Quaternion(
-                (float)( a.x * wa + b.x * wb ),
-                (float)( a.y * wa + b.y * wb ),
-                (float)( a.z * wa + b.z * wb ),
-                (float)( a.w * wa + b.w * wb ) ) );
-        }
-
-        public static Quaternion RotateTowards( Quaternion from, Quaternion to, float maxDegreesDelta )
-        {
-            float angle = Angle( from, to );
-            if ( angle == 0f )
-            {
-                return to;
-            }
-            return SlerpUnclamped( from, to, Math.Min( 1f, maxDegreesDelta / angle ) );
         }
 
         public static Quaternion operator *( Quaternion lhs, Quaternion rhs )
@@ -411,45 +278,6 @@ namespace UnityEngine
                 ( 1f - ( yy + zz ) ) * point.x + ( xy - wz ) * point.y + ( xz + wy ) * point.z,
                 ( xy + wz ) * point.x + ( 1f - ( xx + zz ) ) * point.y + ( yz - wx ) * point.z,
                 ( xz - wy ) * point.x + ( yz + wx ) * point.y + ( 1f - ( xx + yy ) ) * point.z );
-        }
-
-        public static bool operator ==( Quaternion lhs, Quaternion rhs )
-        {
-            return Dot( lhs, rhs ) > 0.999999f;
-        }
-
-        public static bool operator !=( Quaternion lhs, Quaternion rhs )
-        {
-            return !( lhs == rhs );
-        }
-
-        public override bool Equals( object other )
-        {
-            return other is Quaternion && Equals( (Quaternion)other );
-        }
-
-        public bool Equals( Quaternion other )
-        {
-            return x.Equals( other.x ) && y.Equals( other.y ) && z.Equals( other.z ) && w.Equals( other.w );
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ ( y.GetHashCode() << 2 ) ^ ( z.GetHashCode() >> 2 ) ^ ( w.GetHashCode() >> 1 );
-        }
-
-        public override string ToString()
-        {
-            return ToString( "F1" );
-        }
-
-        public string ToString( string format )
-        {
-            return string.Format( CultureInfo.InvariantCulture, "({0}, {1}, {2}, {3})",
-                x.ToString( format, CultureInfo.InvariantCulture ),
-                y.ToString( format, CultureInfo.InvariantCulture ),
-                z.ToString( format, CultureInfo.InvariantCulture ),
-                w.ToString( format, CultureInfo.InvariantCulture ) );
         }
     }
 }

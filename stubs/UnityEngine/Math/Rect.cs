@@ -1,99 +1,20 @@
 // Stand-in for the Unity engine: Rect, a 2D rectangle given by position (x, y) and size.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Rect : IEquatable<Rect>
+    public struct Rect
     {
         private float m_XMin;
         private float m_YMin;
         private float m_Width;
         private float m_Height;
 
-        public Rect( float x, float y, float width, float height )
-        {
-            m_XMin = x;
-            m_YMin = y;
-            m_Width = width;
-            m_Height = height;
-        }
-
-        public Rect( Vector2 position, Vector2 size )
-        {
-            m_XMin = position.x;
-            m_YMin = position.y;
-            m_Width = size.x;
-            m_Height = size.y;
-        }
-
-        public Rect( Rect source )
-        {
-            m_XMin = source.m_XMin;
-            m_YMin = source.m_YMin;
-            m_Width = source.m_Width;
-            m_Height = source.m_Height;
-        }
-
-        public static Rect zero { get { return new Rect( 0f, 0f, 0f, 0f ); } }
-
-        public static Rect MinMaxRect( float xmin, float ymin, float xmax, float ymax )
-        {
-            return new Rect( xmin, ymin, xmax - xmin, ymax - ymin );
-        }
-
-        public void Set( float x, float y, float width, float height )
-        {
-            m_XMin = x;
-            m_YMin = y;
-            m_Width = width;
-            m_Height = height;
-        }
-
-        public float x
-        {
-            get { return m_XMin; }
-            set { m_XMin = value; }
-        }
-
-        public float y
-        {
-            get { return m_YMin; }
-            set { m_YMin = value; }
-        }
-
-        public float width
-        {
-            get { return m_Width; }
-            set { m_Width = value; }
-        }
-
-        public float height
-        {
-            get { return m_Height; }
-            set { m_Height = value; }
-        }
-
-        public Vector2 position
-        {
-            get { return new Vector2( m_XMin, m_YMin ); }
-            set
-            {
-                m_XMin = value.x;
-                m_YMin = value.y;
-            }
-        }
-
-        /// <summary>The centre; setting it moves the rectangle, keeping its size.</summary>
+        /// <summary>The centre.</summary>
         public Vector2 center
         {
             get { return new Vector2( m_XMin + m_Width / 2f, m_YMin + m_Height / 2f ); }
-            set
-            {
-                m_XMin = value.x - m_Width / 2f;
-                m_YMin = value.y - m_Height / 2f;
-            }
         }
 
         /// <summary>The corner (xMin, yMin); setting it moves those edges, keeping the opposite ones.</summary>
@@ -121,11 +42,6 @@ namespace UnityEngine
         public Vector2 size
         {
             get { return new Vector2( m_Width, m_Height ); }
-            set
-            {
-                m_Width = value.x;
-                m_Height = value.y;
-            }
         }
 
         public float xMin
@@ -160,52 +76,6 @@ namespace UnityEngine
         {
             get { return m_YMin + m_Height; }
             set { m_Height = value - m_YMin; }
-        }
-
-        /// <summary>True when point lies inside: min edges included, max edges excluded.</summary>
-        public bool Contains( Vector2 point )
-        {
-            return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Contains( Vector3 point )
-        {
-            return Contains( new Vector2( point.x, point.y ) );
-        }
-
-        public bool Overlaps( Rect other )
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-        }
-
-        public static bool operator ==( Rect lhs, Rect rhs )
-        {
-            return lhs.m_XMin == rhs.m_XMin && lhs.m_YMin == rhs.m_YMin && lhs.m_Width == rhs.m_Width && lhs.m_Height == rhs.m_Height;
-        }
-
-        public static bool operator !=( Rect lhs, Rect rhs )
-        {
-            return !( lhs == rhs );
-        }
-
-        public override bool Equals( object other )
-        {
-            return other is Rect && Equals( (Rect)other );
-        }
-
-        public bool Equals( Rect other )
-        {
-            return m_XMin.Equals( other.m_XMin ) && m_YMin.Equals( other.m_YMin ) && m_Width.Equals( other.m_Width ) && m_Height.Equals( other.m_Height );
-        }
-
-        public override int GetHashCode()
-        {
-            return m_XMin.GetHashCode() ^ ( m_Width.GetHashCode() << 2 ) ^ ( m_YMin.GetHashCode() >> 2 ) ^ ( m_Height.GetHashCode() >> 1 );
-        }
-
-        public override string ToString()
-        {
-            return string.Format( CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", m_XMin, m_YMin, m_Width, m_Height );
         }
     }
 }

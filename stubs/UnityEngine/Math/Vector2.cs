@@ -1,14 +1,11 @@
 // Stand-in for the Unity engine: Vector2, a 2D vector/point value type.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
     [Serializable]
-    public struct Vector2 : IEquatable<Vector2>
+    public struct Vector2
     {
-        public const float kEpsilon = 1E-05f;
-
         public float x;
         public float y;
 
@@ -20,32 +17,7 @@ namespace UnityEngine
 
         public static Vector2 zero { get { return new Vector2( 0f, 0f ); } }
         public static Vector2 one { get { return new Vector2( 1f, 1f ); } }
-        public static Vector2 up { get { return new Vector2( 0f, 1f ); } }
-        public static Vector2 down { get { return new Vector2( 0f, -1f ); } }
-        public static Vector2 left { get { return new Vector2( -1f, 0f ); } }
         public static Vector2 right { get { return new Vector2( 1f, 0f ); } }
-
-        public float this[int index]
-        {
-            get
-            {
-                switch ( index )
-                {
-                    case 0: return x;
-                    case 1: return y;
-                    default: throw new IndexOutOfRangeException( "Invalid Vector2 index!" );
-                }
-            }
-            set
-            {
-                switch ( index )
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    default: throw new IndexOutOfRangeException( "Invalid Vector2 index!" );
-                }
-            }
-        }
 
         public float magnitude
         {
@@ -57,49 +29,9 @@ namespace UnityEngine
             get { return x * x + y * y; }
         }
 
-        public Vector2 normalized
-        {
-            get
-            {
-                Vector2 v = this;
-                v.Normalize();
-                return v;
-            }
-        }
-
-        public void Normalize()
-        {
-            float mag = magnitude;
-            if ( mag > kEpsilon )
-            {
-                this = this / mag;
-            }
-            else
-            {
-                this = zero;
-            }
-        }
-
-        public void Set( float newX, float newY )
-        {
-            x = newX;
-            y = newY;
-        }
-
-        public void Scale( Vector2 scale )
-        {
-            x *= scale.x;
-            y *= scale.y;
-        }
-
         public static float Dot( Vector2 lhs, Vector2 rhs )
         {
             return lhs.x * rhs.x + lhs.y * rhs.y;
-        }
-
-        public static float Distance( Vector2 a, Vector2 b )
-        {
-            return ( a - b ).magnitude;
         }
 
         /// <summary>Unsigned angle in degrees (0..180) between two vectors; 0 when either is (nearly) zero.</summary>
@@ -127,39 +59,9 @@ namespace UnityEngine
             return new Vector2( a.x + ( b.x - a.x ) * t, a.y + ( b.y - a.y ) * t );
         }
 
-        public static Vector2 MoveTowards( Vector2 current, Vector2 target, float maxDistanceDelta )
-        {
-            Vector2 delta = target - current;
-            float dist = delta.magnitude;
-            if ( dist <= maxDistanceDelta || dist == 0f )
-            {
-                return target;
-            }
-            return current + delta / dist * maxDistanceDelta;
-        }
-
         public static Vector2 Scale( Vector2 a, Vector2 b )
         {
             return new Vector2( a.x * b.x, a.y * b.y );
-        }
-
-        public static Vector2 Min( Vector2 lhs, Vector2 rhs )
-        {
-            return new Vector2( Mathf.Min( lhs.x, rhs.x ), Mathf.Min( lhs.y, rhs.y ) );
-        }
-
-        public static Vector2 Max( Vector2 lhs, Vector2 rhs )
-        {
-            return new Vector2( Mathf.Max( lhs.x, rhs.x ), Mathf.Max( lhs.y, rhs.y ) );
-        }
-
-        public static Vector2 ClampMagnitude( Vector2 vector, float maxLength )
-        {
-            if ( vector.sqrMagnitude > maxLength * maxLength )
-            {
-                return vector.normalized * maxLength;
-            }
-            return vector;
         }
 
         public static implicit operator Vector2( Vector3 v )
@@ -182,24 +84,9 @@ namespace UnityEngine
             return new Vector2( a.x - b.x, a.y - b.y );
         }
 
-        public static Vector2 operator -( Vector2 a )
-        {
-            return new Vector2( -a.x, -a.y );
-        }
-
         public static Vector2 operator *( Vector2 a, float d )
         {
             return new Vector2( a.x * d, a.y * d );
-        }
-
-        public static Vector2 operator *( float d, Vector2 a )
-        {
-            return new Vector2( a.x * d, a.y * d );
-        }
-
-        public static Vector2 operator /( Vector2 a, float d )
-        {
-            return new Vector2( a.x / d, a.y / d );
         }
 
         public static bool operator ==( Vector2 lhs, Vector2 rhs )
@@ -225,18 +112,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return x.GetHashCode() ^ ( y.GetHashCode() << 2 );
-        }
-
-        public override string ToString()
-        {
-            return ToString( "F1" );
-        }
-
-        public string ToString( string format )
-        {
-            return string.Format( CultureInfo.InvariantCulture, "({0}, {1})",
-                x.ToString( format, CultureInfo.InvariantCulture ),
-                y.ToString( format, CultureInfo.InvariantCulture ) );
         }
     }
 }

@@ -5,7 +5,7 @@ using System.Globalization;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Vector3 : IEquatable<Vector3>
+    public struct Vector3
     {
         public const float kEpsilon = 1E-05f;
 
@@ -48,16 +48,6 @@ namespace UnityEngine
                     default: throw new IndexOutOfRangeException( "Invalid Vector3 index!" );
                 }
             }
-            set
-            {
-                switch ( index )
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException( "Invalid Vector3 index!" );
-                }
-            }
         }
 
         public float magnitude
@@ -80,13 +70,6 @@ namespace UnityEngine
             this = Normalize( this );
         }
 
-        public void Set( float newX, float newY, float newZ )
-        {
-            x = newX;
-            y = newY;
-            z = newZ;
-        }
-
         public void Scale( Vector3 scale )
         {
             x *= scale.x;
@@ -102,16 +85,6 @@ namespace UnityEngine
                 return value / mag;
             }
             return zero;
-        }
-
-        public static float Magnitude( Vector3 vector )
-        {
-            return vector.magnitude;
-        }
-
-        public static float SqrMagnitude( Vector3 vector )
-        {
-            return vector.sqrMagnitude;
         }
 
         public static float Dot( Vector3 lhs, Vector3 rhs )
@@ -154,11 +127,6 @@ namespace UnityEngine
             return current + delta / dist * maxDistanceDelta;
         }
 
-        public static Vector3 Scale( Vector3 a, Vector3 b )
-        {
-            return new Vector3( a.x * b.x, a.y * b.y, a.z * b.z );
-        }
-
         public static Vector3 Min( Vector3 lhs, Vector3 rhs )
         {
             return new Vector3( Mathf.Min( lhs.x, rhs.x ), Mathf.Min( lhs.y, rhs.y ), Mathf.Min( lhs.z, rhs.z ) );
@@ -167,49 +135,6 @@ namespace UnityEngine
         public static Vector3 Max( Vector3 lhs, Vector3 rhs )
         {
             return new Vector3( Mathf.Max( lhs.x, rhs.x ), Mathf.Max( lhs.y, rhs.y ), Mathf.Max( lhs.z, rhs.z ) );
-        }
-
-        /// <summary>Unsigned angle in degrees (0..180) between two vectors; 0 when either is (nearly) zero.</summary>
-        public static float Angle( Vector3 from, Vector3 to )
-        {
-            double denominator = Math.Sqrt( (double)from.sqrMagnitude * to.sqrMagnitude );
-            if ( denominator < 1E-15 )
-            {
-                return 0f;
-            }
-            double cos = Dot( from, to ) / denominator;
-            if ( cos > 1.0 ) cos = 1.0;
-            if ( cos < -1.0 ) cos = -1.0;
-            return (float)( Math.Acos( cos ) * ( 180.0 / Math.PI ) );
-        }
-
-        public static Vector3 ClampMagnitude( Vector3 vector, float maxLength )
-        {
-            if ( vector.sqrMagnitude > maxLength * maxLength )
-            {
-                return vector.normalized * maxLength;
-            }
-            return vector;
-        }
-
-        public static Vector3 Project( Vector3 vector, Vector3 onNormal )
-        {
-            float sqr = Dot( onNormal, onNormal );
-            if ( sqr < Mathf.Epsilon )
-            {
-                return zero;
-            }
-            return onNormal * Dot( vector, onNormal ) / sqr;
-        }
-
-        public static Vector3 ProjectOnPlane( Vector3 vector, Vector3 planeNormal )
-        {
-            return vector - Project( vector, planeNormal );
-        }
-
-        public static Vector3 Reflect( Vector3 inDirection, Vector3 inNormal )
-        {
-            return -2f * Dot( inNormal, inDirection ) * inNormal + inDirection;
         }
 
         public static Vector3 operator +( Vector3 a, Vector3 b )
@@ -240,31 +165,6 @@ namespace UnityEngine
         public static Vector3 operator /( Vector3 a, float d )
         {
             return new Vector3( a.x / d, a.y / d, a.z / d );
-        }
-
-        public static bool operator ==( Vector3 lhs, Vector3 rhs )
-        {
-            return ( lhs - rhs ).sqrMagnitude < 9.99999944E-11f;
-        }
-
-        public static bool operator !=( Vector3 lhs, Vector3 rhs )
-        {
-            return !( lhs == rhs );
-        }
-
-        public override bool Equals( object other )
-        {
-            return other is Vector3 && Equals( (Vector3)other );
-        }
-
-        public bool Equals( Vector3 other )
-        {
-            return x.Equals( other.x ) && y.Equals( other.y ) && z.Equals( other.z );
-        }
-
-        public override int GetHashCode()
-        {
-            return x.GetHashCode() ^ ( y.GetHashCode() << 2 ) ^ ( z.GetHashCode() >> 2 );
         }
 
         public override string ToString()

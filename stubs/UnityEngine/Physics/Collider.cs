@@ -33,7 +33,6 @@ namespace UnityEngine
                 }
                 return _material;
             }
-            set { _material = value; }
         }
 
         // The world-space box that holds the collider's box.

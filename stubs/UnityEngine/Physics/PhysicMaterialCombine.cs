@@ -4,8 +4,6 @@ namespace UnityEngine
     public enum PhysicMaterialCombine
     {
         Average = 0,
-        Multiply = 1,
-        Minimum = 2,
-        Maximum = 3
+        Minimum = 2
     }
 }

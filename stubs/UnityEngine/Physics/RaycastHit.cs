@@ -17,11 +17,6 @@ namespace UnityEngine
             get { return _collider; }
         }
 
-        public Transform transform
-        {
-            get { return _collider == null ? null : _collider.transform; }
-        }
-
         public Vector3 point { get; set; }
         public float distance { get; set; }
     }

@@ -31,11 +31,6 @@ namespace UnityEngine
             set { _aspect = value; }
         }
 
-        public void ResetAspect()
-        {
-            _aspect = -1f;
-        }
-
         // The offset from the camera, in its own axes, of a screen point at distance z.
         private Vector3 LocalPoint( Vector3 screen )
         {

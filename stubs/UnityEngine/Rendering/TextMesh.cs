@@ -6,6 +6,5 @@ namespace UnityEngine
         public string text = string.Empty;
         public Font font;
         public int fontSize;
-        public Color color = Color.white;
     }
 }

@@ -8,20 +8,10 @@ namespace UnityEngine
             get { return Engine.loadedLevelName; }
         }
 
-        public static int loadedLevel
-        {
-            get { return Engine.loadedLevel; }
-        }
-
         // Loads at the end of the frame.
         public static void LoadLevel( string name )
         {
             Engine.LoadAsync( 0, name );
-        }
-
-        public static void LoadLevel( int index )
-        {
-            Engine.LoadAsync( index, null );
         }
 
         public static AsyncOperation LoadLevelAsync( int index )

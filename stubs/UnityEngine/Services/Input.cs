@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: touches, mouse buttons and keys of the current frame, set by the player
-// (stubs/Player) from typed commands before each frame.
+// Stand-in for the Unity engine: touches and keys of the current frame, set by the player (stubs/Player)
+// from typed commands before each frame; no mouse button is ever held.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -9,11 +9,6 @@ namespace UnityEngine
         private static Touch[] _touches = new Touch[0];
         private static readonly HashSet<KeyCode> _keysDown = new HashSet<KeyCode>();
         private static readonly HashSet<int> _mouseHeld = new HashSet<int>();
-        private static readonly HashSet<int> _mouseDown = new HashSet<int>();
-        private static readonly HashSet<int> _mouseUp = new HashSet<int>();
-
-        public static Vector3 mousePosition { get; private set; }
-        public static bool multiTouchEnabled = true;
 
         public static Touch[] touches
         {
@@ -40,16 +35,6 @@ namespace UnityEngine
             return _mouseHeld.Contains( button );
         }
 
-        public static bool GetMouseButtonDown( int button )
-        {
-            return _mouseDown.Contains( button );
-        }
-
-        public static bool GetMouseButtonUp( int button )
-        {
-            return _mouseUp.Contains( button );
-        }
-
         // Not Unity API: the player sets the next frame's input.
         public static void SetTouches( params Touch[] touches )
         {
@@ -61,28 +46,10 @@ namespace UnityEngine
             _keysDown.Add( key );
         }
 
-        public static void SetMouse( int button, bool held, Vector3 position )
-        {
-            bool was = _mouseHeld.Contains( button );
-            mousePosition = position;
-            if ( held && !was )
-            {
-                _mouseDown.Add( button );
-                _mouseHeld.Add( button );
-            }
-            else if ( !held && was )
-            {
-                _mouseUp.Add( button );
-                _mouseHeld.Remove( button );
-            }
-        }
-
-        // Keys and button edges last one frame; touches are set anew by the player.
+        // Keys last one frame; touches are set anew by the player.
         internal static void EndFrame()
         {
             _keysDown.Clear();
-            _mouseDown.Clear();
-            _mouseUp.Clear();
         }
 
         internal static void Reset()

@@ -69,18 +69,6 @@ namespace UnityEngine
             return Values.ContainsKey( key );
         }
 
-        public static void DeleteKey( string key )
-        {
-            Values.Remove( key );
-            Save();
-        }
-
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
         public static int GetInt( string key, int defaultValue = 0 )
         {
             JsonElement e;
@@ -88,17 +76,6 @@ namespace UnityEngine
         }
 
         public static void SetInt( string key, int value )
-        {
-            Set( key, value );
-        }
-
-        public static float GetFloat( string key, float defaultValue = 0f )
-        {
-            JsonElement e;
-            return Values.TryGetValue( key, out e ) && e.ValueKind == JsonValueKind.Number ? e.GetSingle() : defaultValue;
-        }
-
-        public static void SetFloat( string key, float value )
         {
             Set( key, value );
         }

@@ -14,11 +14,6 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float fixedDeltaTime = 0.02f;
-        public static int frameCount
-        {
-            get { return Engine.frameCount; }
-        }
 
         internal static void Advance( float step )
         {
