@@ -8,21 +8,11 @@ namespace GameTests
 {
     public class CharaSelectionTests : World
     {
-        // A returning player with the D-pad, on the main menu.
-        private static Play Returning()
-        {
-            PlayerPrefs.SetInt( "PlayCount", 1 );
-            PlayerPrefs.SetInt( "GuiType", 4 );
-            Play play = new Play();
-            play.Do( "wait 6" );
-            return play;
-        }
-
         // From the main menu into the character selection. With seed 1 the carousel opens on the
         // first of the day's ad characters, Duck.
         private static Play Selection()
         {
-            Play play = Returning();
+            Play play = Play.Returning();
             play.Do( "tap bt_galery_char", "wait 3" );
             return play;
         }
@@ -113,7 +103,7 @@ namespace GameTests
         public void TheSpinButtonLeadsToTheCharaWinScene()
         {
             PlayerPrefs.SetInt( "StoreCash", 150 );
-            Play play = Returning();
+            Play play = Play.Returning();
             play.Do( "tap area_tap", "wait 12", "tap bt_spin", "wait 3" );
 
             Assert.Equal( "CharaSpin", Play.State );

@@ -33,10 +33,8 @@ namespace GameTests
         [InlineData( 4, "tap RightButton", Direction.Right )]
         public void EachSchemeTurnsTheSnakeWithItsOwnInput( int scheme, string input, Direction turned )
         {
-            PlayerPrefs.SetInt( "PlayCount", 1 );
-            PlayerPrefs.SetInt( "GuiType", scheme );
-            Play play = new Play();
-            play.Do( "wait 6", "tap area_tap", "wait 2.6" );
+            Play play = Play.Returning( 1, scheme );
+            play.Do( "tap area_tap", "wait 2.6" );
             Assert.Equal( Direction.Down, Heading() );
 
             play.Do( input, "wait 0.4" );
@@ -109,15 +107,13 @@ namespace GameTests
         [Fact]
         public void FourBombDeathsBringTheBombHint()
         {
-            PlayerPrefs.SetInt( "PlayCount", 3 );
-            PlayerPrefs.SetInt( "GuiType", 4 );
             PlayerPrefs.SetInt( "Highscore", 10 );
             // The last daily reward was an hour ago.
             PlayerPrefs.SetString( "LastTime", System.DateTime.Now.AddHours( -1 ).ToString() );
             // Three of the rounds before this one ended in a bomb's blast.
             PlayerPrefs.SetString( "SavedTutorialFlags", "1,1,1" );
-            Play play = new Play();
-            play.Do( "wait 6", "tap area_tap", "wait 2.6" );
+            Play play = Play.Returning( 3 );
+            play.Do( "tap area_tap", "wait 2.6" );
             // A food gives the charge for a power-up, which comes every five seconds; the snake waits
             // for it going round.
             Assert.True( play.SteerTo( 'F' ) );

@@ -19,6 +19,16 @@ namespace GameTests
             session.Start();
         }
 
+        // A player who has played before, with the given control scheme: the boot ends on the main menu.
+        public static Play Returning( int playCount = 1, int scheme = 4 )
+        {
+            PlayerPrefs.SetInt( "PlayCount", playCount );
+            PlayerPrefs.SetInt( "GuiType", scheme );
+            Play play = new Play();
+            play.Do( "wait 6" );
+            return play;
+        }
+
         public string Output
         {
             get { return _output.ToString(); }

@@ -9,12 +9,10 @@ namespace GameTests
     // and the game over screen's buttons after the very first game.
     public class RoundRulesTests : World
     {
-        private static Play Returning()
+        private static Play Playing()
         {
-            PlayerPrefs.SetInt( "PlayCount", 1 );
-            PlayerPrefs.SetInt( "GuiType", 4 );
-            Play play = new Play();
-            play.Do( "wait 6", "tap area_tap", "wait 2.6" );
+            Play play = Play.Returning();
+            play.Do( "tap area_tap", "wait 2.6" );
             return play;
         }
 
@@ -31,7 +29,7 @@ namespace GameTests
         [Fact]
         public void LightningCutsTheTailAndPaysOne()
         {
-            Play play = Returning();
+            Play play = Playing();
             while ( !Session.Board().Any( row => row.Contains( 'L' ) ) )
             {
                 Assert.True( play.SteerTo( 'F' ) );
@@ -49,7 +47,7 @@ namespace GameTests
         [Fact]
         public void ACrashIntoAnObstacleEndsTheRoundWithTheScore()
         {
-            Play play = Returning();
+            Play play = Playing();
             Assert.True( play.SteerTo( 'F' ) );
             Assert.False( play.SteerTo( '#' ) );
             Assert.Equal( 1, Play.Field<int>( Game(), "_deathCause" ) );

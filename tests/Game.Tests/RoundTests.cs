@@ -7,16 +7,6 @@ namespace GameTests
 {
     public class RoundTests : World
     {
-        // A player who has played before, so the boot ends on the main menu, with the D-pad.
-        private static Play Returning()
-        {
-            PlayerPrefs.SetInt( "PlayCount", 1 );
-            PlayerPrefs.SetInt( "GuiType", 4 );
-            Play play = new Play();
-            play.Do( "wait 6" );
-            return play;
-        }
-
         private static int Nodes()
         {
             return Play.Field<Snake>( Object.FindObjectOfType<Game>(), "_theSnake" ).NodeCount;
@@ -25,7 +15,7 @@ namespace GameTests
         [Fact]
         public void TheBootEndsOnTheMainMenu()
         {
-            Play play = Returning();
+            Play play = Play.Returning();
             Assert.Contains( "scene: Game", play.Output );
             Assert.Equal( "MainMenu", Play.State );
         }
@@ -33,7 +23,7 @@ namespace GameTests
         [Fact]
         public void AGameStartsWithACountdown()
         {
-            Play play = Returning();
+            Play play = Play.Returning();
             play.Do( "tap area_tap", "wait 2" );
 
             Assert.Equal( "InGame", Play.State );
@@ -45,7 +35,7 @@ namespace GameTests
         [Fact]
         public void EatingGrowsTheSnakeAndScores()
         {
-            Play play = Returning();
+            Play play = Play.Returning();
             play.Do( "tap area_tap", "wait 2.6" );
             Assert.True( play.SteerTo( 'F' ) );
 
@@ -56,7 +46,7 @@ namespace GameTests
         [Fact]
         public void ACrashEndsTheRoundAndTheBestIsKept()
         {
-            Play play = Returning();
+            Play play = Play.Returning();
             play.Do( "tap area_tap", "wait 2.6" );
             play.SteerTo( 'F' );
             play.Do( "wait 15" );
@@ -72,7 +62,7 @@ namespace GameTests
         [Fact]
         public void APickedUpCoinCreditsTheStoreAndTheMoneyLabel()
         {
-            Play play = Returning();
+            Play play = Play.Returning();
             play.Do( "tap area_tap", "wait 2.6" );
             // Each food gives half a cash charge; a coin comes once a whole charge is there.
             while ( !Session.Board().Any( row => row.Contains( '$' ) ) )

@@ -14,15 +14,11 @@ namespace GameTests
         // an hour ago, so none is offered unless a test says otherwise.
         private static Play Boot( int playCount = 2 )
         {
-            PlayerPrefs.SetInt( "PlayCount", playCount );
-            PlayerPrefs.SetInt( "GuiType", 4 );
             if ( !PlayerPrefs.HasKey( "LastTime" ) )
             {
                 PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -1 ).ToString() );
             }
-            Play play = new Play();
-            play.Do( "wait 6" );
-            return play;
+            return Play.Returning( playCount );
         }
 
         private static bool OnScreen( string name )
