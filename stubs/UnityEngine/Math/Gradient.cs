@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: Gradient, colour and alpha keys blended linearly over time 0..1.
 using System;
-using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -25,40 +25,11 @@ namespace UnityEngine
             };
         }
 
+        // Keys in time order; keys at the same time keep the order they were given in.
         public void SetKeys( GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys )
         {
-            m_ColorKeys = SortedColorKeys( colorKeys );
-            m_AlphaKeys = SortedAlphaKeys( alphaKeys );
-        }
-
-        private static GradientColorKey[] SortedColorKeys( GradientColorKey[] keys )
-        {
-            List<GradientColorKey> list = new List<GradientColorKey>( keys ?? new GradientColorKey[0] );
-            StableSort( list, k => k.time );
-            return list.ToArray();
-        }
-
-        private static GradientAlphaKey[] SortedAlphaKeys( GradientAlphaKey[] keys )
-        {
-            List<GradientAlphaKey> list = new List<GradientAlphaKey>( keys ?? new GradientAlphaKey[0] );
-            StableSort( list, k => k.time );
-            return list.ToArray();
-        }
-
-        private static void StableSort<T>( List<T> list, Func<T, float> timeOf )
-        {
-            // Insertion sort: stable, and key lists are short.
-            for ( int i = 1; i < list.Count; i++ )
-            {
-                T item = list[i];
-                int j = i - 1;
-                while ( j >= 0 && timeOf( list[j] ) > timeOf( item ) )
-                {
-                    list[j + 1] = list[j];
-                    j--;
-                }
-                list[j + 1] = item;
-            }
+            m_ColorKeys = ( colorKeys ?? new GradientColorKey[0] ).OrderBy( k => k.time ).ToArray();
+            m_AlphaKeys = ( alphaKeys ?? new GradientAlphaKey[0] ).OrderBy( k => k.time ).ToArray();
         }
 
         /// <summary>
@@ -67,65 +38,35 @@ namespace UnityEngine
         /// </summary>
         public Color Evaluate( float time )
         {
-            float r = 1f, g = 1f, b = 1f, a = 1f;
+            Color c = Blend( m_ColorKeys, k => k.time, k => k.color, Color.LerpUnclamped, time, Color.white );
+            c.a = Blend( m_AlphaKeys, k => k.time, k => k.alpha, ( a, b, t ) => a + ( b - a ) * t, time, 1f );
+            return c;
+        }
 
-            int n = m_ColorKeys.Length;
-            if ( n > 0 )
+        // The value at time between the two keys around it; without keys, `none`.
+        private static T Blend<K, T>( K[] keys, Func<K, float> timeOf, Func<K, T> valueOf, Func<T, T, float, T> lerp, float time, T none )
+        {
+            int n = keys.Length;
+            if ( n == 0 )
             {
-                Color c;
-                if ( time <= m_ColorKeys[0].time )
-                {
-                    c = m_ColorKeys[0].color;
-                }
-                else if ( time >= m_ColorKeys[n - 1].time )
-                {
-                    c = m_ColorKeys[n - 1].color;
-                }
-                else
-                {
-                    int i = 1;
-                    while ( i < n - 1 && m_ColorKeys[i].time < time )
-                    {
-                        i++;
-                    }
-                    GradientColorKey k0 = m_ColorKeys[i - 1];
-                    GradientColorKey k1 = m_ColorKeys[i];
-                    float span = k1.time - k0.time;
-                    float t = span > 0f ? ( time - k0.time ) / span : 1f;
-                    c = Color.LerpUnclamped( k0.color, k1.color, t );
-                }
-                r = c.r;
-                g = c.g;
-                b = c.b;
+                return none;
             }
-
-            int m = m_AlphaKeys.Length;
-            if ( m > 0 )
+            if ( time <= timeOf( keys[0] ) )
             {
-                if ( time <= m_AlphaKeys[0].time )
-                {
-                    a = m_AlphaKeys[0].alpha;
-                }
-                else if ( time >= m_AlphaKeys[m - 1].time )
-                {
-                    a = m_AlphaKeys[m - 1].alpha;
-                }
-                else
-                {
-                    int i = 1;
-                    while ( i < m - 1 && m_AlphaKeys[i].time < time )
-                    {
-                        i++;
-                    }
-                    GradientAlphaKey k0 = m_AlphaKeys[i - 1];
-                    GradientAlphaKey k1 = m_AlphaKeys[i];
-                    float span = k1.time - k0.time;
-                    float t = span > 0f ? ( time - k0.time ) / span : 1f;
-                    a = k0.alpha + ( k1.alpha - k0.alpha ) * t;
-                }
+                return valueOf( keys[0] );
             }
-
-            return new Color( r, g, b, a );
+            if ( time >= timeOf( keys[n - 1] ) )
+            {
+                return valueOf( keys[n - 1] );
+            }
+            int i = 1;
+            while ( i < n - 1 && timeOf( keys[i] ) < time )
+            {
+                i++;
+            }
+            float span = timeOf( keys[i] ) - timeOf( keys[i - 1] );
+            float t = span > 0f ? ( time - timeOf( keys[i - 1] ) ) / span : 1f;
+            return lerp( valueOf( keys[i - 1] ), valueOf( keys[i] ), t );
         }
     }
 }
