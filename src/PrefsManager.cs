@@ -682,12 +682,13 @@ public class PrefsManager : MonoBehaviour
 
         previousTutorialFlags.Add(newFlags);
 
-        // Keeps a window of the last five games; the list in memory is not written back to
-        // SavedTutorialFlags here.
+        // Keeps a window of the last five games and writes it back to SavedTutorialFlags in the
+        // comma separated form that Awake reads.
         if (previousTutorialFlags.Count > 5)
         {
             previousTutorialFlags.RemoveAt(0);
         }
+        PlayerPrefs.SetString("SavedTutorialFlags", string.Join(",", previousTutorialFlags.Select(f => (int)f)));
     }
 
     public int storedHintIndex
@@ -727,9 +728,9 @@ public class PrefsManager : MonoBehaviour
                     return (int)1;
                 }
             }
-            // The dodge and cash hints count only after their tutorial has been done, which is the
-            // opposite test to the death hints.
-            if (DidTutorials(TutorialFlags.LightningDodge) && (it & TutorialFlags.LightningDodge) != 0)
+            // The dodge and cash hints, like the death hints, count only while their tutorial has
+            // not yet been done.
+            if (!DidTutorials(TutorialFlags.LightningDodge) && (it & TutorialFlags.LightningDodge) != 0)
             {
                 tutorialFlagsCount[2] += 1;
                 if (tutorialFlagsCount[2] > 3)
@@ -738,7 +739,7 @@ public class PrefsManager : MonoBehaviour
                     return (int)2;
                 }
             }
-            if (DidTutorials(TutorialFlags.IceDodge) && (it & TutorialFlags.IceDodge) != 0)
+            if (!DidTutorials(TutorialFlags.IceDodge) && (it & TutorialFlags.IceDodge) != 0)
             {
                 tutorialFlagsCount[3] += 1;
                 if (tutorialFlagsCount[3] > 3)
@@ -747,7 +748,7 @@ public class PrefsManager : MonoBehaviour
                     return (int)3;
                 }
             }
-            if (DidTutorials(TutorialFlags.MovingCashIgnore) && (it & TutorialFlags.MovingCashIgnore) != 0)
+            if (!DidTutorials(TutorialFlags.MovingCashIgnore) && (it & TutorialFlags.MovingCashIgnore) != 0)
             {
                 tutorialFlagsCount[4] += 1;
                 if (tutorialFlagsCount[4] > 3)
@@ -756,7 +757,7 @@ public class PrefsManager : MonoBehaviour
                     return (int)4;
                 }
             }
-            if (DidTutorials(TutorialFlags.CashIgnore) && (it & TutorialFlags.CashIgnore) != 0)
+            if (!DidTutorials(TutorialFlags.CashIgnore) && (it & TutorialFlags.CashIgnore) != 0)
             {
                 tutorialFlagsCount[5] += 1;
                 if (tutorialFlagsCount[5] > 3)

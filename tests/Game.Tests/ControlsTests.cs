@@ -113,6 +113,16 @@ namespace GameTests
             // Three of the rounds before this one ended in a bomb's blast.
             PlayerPrefs.SetString( "SavedTutorialFlags", "1,1,1" );
             Play play = Play.Returning( 3 );
+            DieByABomb( play );
+            Assert.NotNull( GameObject.Find( "AdvancedHint0(Clone)" ) );
+            Assert.Null( Session.ScreenPointOf( "bt_skip_hint" ) );
+            play.Do( "wait 5", "tap bt_skip_hint", "wait 2" );
+            Assert.NotNull( Session.ScreenPointOf( "bt_home" ) );
+            Assert.True( PrefsManager.instance.DidTutorials( TutorialFlags.BombDeath ) );
+        }
+
+        private static void DieByABomb( Play play )
+        {
             play.Do( "tap area_tap", "wait 2.6" );
             // A food gives the charge for a power-up, which comes every five seconds; the snake waits
             // for it going round.
@@ -122,11 +132,35 @@ namespace GameTests
             Assert.True( play.SteerTo( 'B' ) );
             Circle( play, () => false );
             play.Do( "wait 4" );
+        }
+
+        // The last five rounds are kept across launches: three bomb deaths stored, a fourth in a
+        // round that sets the best score, which goes to the game over screen with no hint, and
+        // after a restart a crash below the best brings the bomb hint.
+        [Fact]
+        public void TheHintHistoryOutlivesARestart()
+        {
+            PlayerPrefs.SetString( "LastTime", System.DateTime.Now.AddHours( -1 ).ToString() );
+            PlayerPrefs.SetString( "SavedTutorialFlags", "1,1,1" );
+            DieByABomb( Play.Returning( 3 ) );
+            Assert.Null( GameObject.Find( "AdvancedHint0(Clone)" ) );
+
+            Engine.Reset();
+            PlayerPrefs.path = prefsPath;
+            Play.Returning( 4 ).Do( "tap area_tap", "wait 8" );
             Assert.NotNull( GameObject.Find( "AdvancedHint0(Clone)" ) );
-            Assert.Null( Session.ScreenPointOf( "bt_skip_hint" ) );
-            play.Do( "wait 5", "tap bt_skip_hint", "wait 2" );
-            Assert.NotNull( Session.ScreenPointOf( "bt_home" ) );
-            Assert.True( PrefsManager.instance.DidTutorials( TutorialFlags.BombDeath ) );
+        }
+
+        // A lightning let go by in four of the last five rounds brings its hint, whatever ends the
+        // round; the ice, moving cash and coin flags take the same path.
+        [Fact]
+        public void ADodgeInFourOfTheLastFiveRoundsBringsItsHint()
+        {
+            PlayerPrefs.SetInt( "Highscore", 10 );
+            PlayerPrefs.SetString( "LastTime", System.DateTime.Now.AddHours( -1 ).ToString() );
+            PlayerPrefs.SetString( "SavedTutorialFlags", "4,4,4,4" );
+            Play.Returning( 3 ).Do( "tap area_tap", "wait 8" );
+            Assert.NotNull( GameObject.Find( "AdvancedHint2(Clone)" ) );
         }
     }
 }
