@@ -108,8 +108,6 @@ namespace GameTests
         public void FourBombDeathsBringTheBombHint()
         {
             PlayerPrefs.SetInt( "Highscore", 10 );
-            // The last daily reward was an hour ago.
-            PlayerPrefs.SetString( "LastTime", System.DateTime.Now.AddHours( -1 ).ToString() );
             // Three of the rounds before this one ended in a bomb's blast.
             PlayerPrefs.SetString( "SavedTutorialFlags", "1,1,1" );
             Play play = Play.Returning( 3 );
@@ -140,7 +138,6 @@ namespace GameTests
         [Fact]
         public void TheHintHistoryOutlivesARestart()
         {
-            PlayerPrefs.SetString( "LastTime", System.DateTime.Now.AddHours( -1 ).ToString() );
             PlayerPrefs.SetString( "SavedTutorialFlags", "1,1,1" );
             DieByABomb( Play.Returning( 3 ) );
             Assert.Null( GameObject.Find( "AdvancedHint0(Clone)" ) );
@@ -157,7 +154,6 @@ namespace GameTests
         public void ADodgeInFourOfTheLastFiveRoundsBringsItsHint()
         {
             PlayerPrefs.SetInt( "Highscore", 10 );
-            PlayerPrefs.SetString( "LastTime", System.DateTime.Now.AddHours( -1 ).ToString() );
             PlayerPrefs.SetString( "SavedTutorialFlags", "4,4,4,4" );
             Play.Returning( 3 ).Do( "tap area_tap", "wait 8" );
             Assert.NotNull( GameObject.Find( "AdvancedHint2(Clone)" ) );
