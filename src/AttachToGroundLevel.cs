@@ -36,9 +36,10 @@ public class AttachToGroundLevel:MonoBehaviour
     {
         //Raycast down from out top position
         RaycastHit rHit;
-        // A hit places the object 0.02 above the ground point, and a miss places it at y 0.02.
-        // Only the y value is ever changed.
-        if (Physics.Raycast(transform.position + Vector3.up * float.PositiveInfinity, Vector3.down, out rHit, maxDistance, (int)groundLayer))
+        // The ray starts half of maxDistance above the object and reaches as far below it. A hit
+        // places the object 0.02 above the ground point, and a miss places it at y 0.02. Only the
+        // y value is ever changed.
+        if (Physics.Raycast(transform.position + Vector3.up * maxDistance * 0.5f, Vector3.down, out rHit, maxDistance, (int)groundLayer))
         {
             //Found ground? Position the object
             transform.position = new Vector3(transform.position.x, rHit.point.y + 0.02f, transform.position.z);

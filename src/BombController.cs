@@ -212,10 +212,9 @@ public class BombController : MonoBehaviour
         foreach (SpriteRenderer spriteRenderer in array)
         {
             color = spriteRenderer.color;
-            // The factor reaches 1 halfway through the fuse; e.g. with explosionTime 4 and 1 s
-            // elapsed it is 0.5. It multiplies the current alpha each frame, so the fade compounds
-            // frame by frame.
-            color.a *= Mathf.Lerp(0f, 1f, this.elapsedTime / this.explosionTime * 2f);
+            // The alpha reaches 1 halfway through the fuse; e.g. with explosionTime 4 and 1 s
+            // elapsed it is 0.5.
+            color.a = Mathf.Lerp(0f, 1f, this.elapsedTime / this.explosionTime * 2f);
             spriteRenderer.color = color;
         }
     }

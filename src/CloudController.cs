@@ -108,9 +108,8 @@ public class CloudController : MonoBehaviour
             {
                 vector.y *= -1f;
             }
-            // Applies num2 twice, so a starting cloud is scaled by num2 squared, while a recycled
-            // cloud uses globalScale instead.
-            this._activeClouds[i].transform.localScale = vector * num2;
+            // globalScale applies as for a recycled cloud.
+            this._activeClouds[i].transform.localScale = vector * this.globalScale;
             // spriteColor is a shared field and its alpha is overwritten for each cloud.
             this.spriteColor.a = UnityEngine.Random.Range(this.minAlpha, this.maxAlpha);
             this._activeClouds[i].color = this.spriteColor;

@@ -17,6 +17,17 @@ public class DebugRenderBounds : MonoBehaviour {
 	#endregion
 	#region MonoBehaviour
 	/// <summary>
+	/// Gizmo rendering all the time, unless onlySelected is set
+	/// </summary>
+	void OnDrawGizmos()
+	{
+		if (!onlySelected)
+		{
+			OnDrawGizmosSelected();
+		}
+	}
+
+	/// <summary>
 	/// Gizmo rendering for selection and active state
 	/// </summary>
 	void OnDrawGizmosSelected()

@@ -48,6 +48,8 @@ public class Game : MonoBehaviour
     public float cashSpawnRate = 15f;
     public float bigCashSpawnChance = 0.5f;
     public float objectChargesPerCollection = 1f;
+    // The scene's value, from which each game starts.
+    private float _baseObjectChargesPerCollection;
     public float cashChargesPerCollection = 0.5f;
     public float autoDestroyCashTime = 15f;
     public float autoDestroyPowerUpTime = 15f;
@@ -201,6 +203,7 @@ public class Game : MonoBehaviour
         _guideList = new List<SpriteRenderer>();
         _bombList = new List<BombController>();
         _gameOver = true;
+        _baseObjectChargesPerCollection = objectChargesPerCollection;
 
         PrefabList.instance.UpdateUsableCharacters();
         WorldController.instance.ChangeWorld(PrefsManager.instance.currentWorld);
@@ -517,9 +520,8 @@ public class Game : MonoBehaviour
             gameMatrix[4, 10].gameObject = Instantiate(PrefabList.instance.GetRandomObstacle(), new Vector3(4, Random.Range(15.0f, 20.0f), 10), Quaternion.Euler(0f, Random.Range(0, 359), 0f)) as GameObject;
             gameMatrix[4, 10].gameObject.name = gameMatrix[4, 10].gameObject.name.Substring(0, gameMatrix[4, 10].gameObject.name.Length - 7);
 
-            // This field is multiplied in place and never reset here, so the factor applies again
-            // on each tutorial start.
-            objectChargesPerCollection *= 0.33f;
+            // A third of the scene's value, for this game only.
+            objectChargesPerCollection = _baseObjectChargesPerCollection * 0.33f;
 
             // No pausing on tutorial
             HUDController hud = FindObjectOfType<HUDController>();
@@ -541,6 +543,7 @@ public class Game : MonoBehaviour
         }
         else
         {
+            objectChargesPerCollection = _baseObjectChargesPerCollection;
             SpawnObstacle();
             SpawnObstacle();
             SpawnObstacle();

@@ -66,9 +66,9 @@ public class GeyserController : MonoBehaviour
                 if ( PrefsManager.instance.GetSound() )
                     audioSource.Play();
 			}
-            // A collider without a rigidbody adds null here, and FixedUpdate would then fail on
-            // it.
-            affectedRBs.Add (other.attachedRigidbody);
+            // A collider without a rigidbody has nothing to push, so it is not added.
+            if (other.attachedRigidbody != null)
+                affectedRBs.Add (other.attachedRigidbody);
 		}
     }
 
@@ -102,9 +102,10 @@ public class GeyserController : MonoBehaviour
 				if(Time.time - timeStarted > disableTime)
 				{
 					particleSystem.enableEmission = false;
-                    // Turning off the trigger ends the geyser; rigidbodies still in the list keep
-                    // receiving force.
+                    // Turning off the trigger ends the geyser. No exit event comes after that, so
+                    // the rigidbodies still in the list are let go here.
                     collider.enabled = false;
+                    affectedRBs.Clear();
 				
 				}
 			}

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using BxLib.BxAds;
 using System.Linq;
+using System.Globalization;
 
 /// <summary>
 /// Singleton that loads every stored setting in Awake and writes each change through to PlayerPrefs
@@ -62,7 +63,7 @@ public class PrefsManager : MonoBehaviour
 
     public DateTime lastGameOverAdTime { get { return _lastGameOverAdTime; } 
         set { _lastGameOverAdTime = value;
-            PlayerPrefs.SetString("LastGameOverAdTime", _lastGameOverAdTime.ToString());
+            PlayerPrefs.SetString("LastGameOverAdTime", _lastGameOverAdTime.ToString(CultureInfo.InvariantCulture));
         }
     }
 
@@ -72,13 +73,13 @@ public class PrefsManager : MonoBehaviour
         set
         {
             _lastGameOverMoneyAdTime = value;
-            PlayerPrefs.SetString("LastGameOverMoneyAdTime", _lastGameOverMoneyAdTime.ToString());
+            PlayerPrefs.SetString("LastGameOverMoneyAdTime", _lastGameOverMoneyAdTime.ToString(CultureInfo.InvariantCulture));
         }
     }
 
     public DateTime lastCharSelectAdTime { get { return _lastCharSelectAdTime; }
         set { _lastCharSelectAdTime = value;
-            PlayerPrefs.SetString("LastCharSelectAdTime", _lastCharSelectAdTime.ToString());
+            PlayerPrefs.SetString("LastCharSelectAdTime", _lastCharSelectAdTime.ToString(CultureInfo.InvariantCulture));
         }
     }
 
@@ -297,9 +298,10 @@ public class PrefsManager : MonoBehaviour
         }
         else
         {
-            // Destroy(this) removes this component alone, and the rest of Awake still runs, so a
-            // duplicate also reads prefs and may write the ad and time keys.
+            // Destroy(this) removes this component alone; the duplicate stops here, so it neither
+            // reads prefs nor writes the ad and time keys.
             Destroy(this);
+            return;
         }
 
         lastDailyTime = -100;
@@ -372,6 +374,7 @@ public class PrefsManager : MonoBehaviour
         achivSuicideUnlocked = (int)PlayerPrefs.GetInt("SuicideKillsUnlocked", 0) == 1;
         achivBombUnlocked = (int)PlayerPrefs.GetInt("BombKillsUnlocked", 0) == 1;
         achivLightningUnlocked = (int)PlayerPrefs.GetInt("LightningKillsUnlocked", 0) == 1;
+        achivMoneyUnlocked = (int)PlayerPrefs.GetInt("achivMoneyUnlocked", 0) == 1;
 
         // The last five tutorial flag sets are stored as comma separated integers; empty entries
         // are skipped, so an empty string gives an empty list, while a non-numeric entry makes
@@ -423,7 +426,7 @@ public class PrefsManager : MonoBehaviour
         }
         else
         {
-            _lastCharSelectAdTime = DateTime.Parse(adTime);
+            _lastCharSelectAdTime = DateTime.Parse(adTime, CultureInfo.InvariantCulture);
         }
 
         //GAME OVER AD
@@ -437,7 +440,7 @@ public class PrefsManager : MonoBehaviour
         }
         else
         {
-            _lastGameOverAdTime = DateTime.Parse(adTime);
+            _lastGameOverAdTime = DateTime.Parse(adTime, CultureInfo.InvariantCulture);
         }
 
         //GAME OVER MONEY AD
@@ -451,7 +454,7 @@ public class PrefsManager : MonoBehaviour
         }
         else
         {
-            _lastGameOverMoneyAdTime = DateTime.Parse(adTime);
+            _lastGameOverMoneyAdTime = DateTime.Parse(adTime, CultureInfo.InvariantCulture);
         }
 
         // The hook runs once for each new value of Common.currentVersionInternal and stores that
@@ -555,7 +558,7 @@ public class PrefsManager : MonoBehaviour
         }
         else
         {
-            lastTime = DateTime.Parse(strLastTime);
+            lastTime = DateTime.Parse(strLastTime, CultureInfo.InvariantCulture);
             DateTime now = DateTime.Now;
             if (now.CompareTo(lastTime.AddSeconds(Common.timeRewardSeconds)) >= 0)
             {
@@ -569,7 +572,7 @@ public class PrefsManager : MonoBehaviour
     public void SetLastTime(DateTime date)
     {
         lastTime = date;
-        PlayerPrefs.SetString("LastTime", lastTime.ToString());
+        PlayerPrefs.SetString("LastTime", lastTime.ToString(CultureInfo.InvariantCulture));
 
         BxAds.GetInstance().ClearGameNotifications();
         BxAds.GetInstance().SetGameNotificationActive(true);

@@ -185,11 +185,12 @@ public class SwipeTouchController : MonoBehaviour
                     }
                 }
             }
-            else if (swipeStarted || touchStarted)
+            else if ((swipeStarted || touchStarted) && _touch.phase != TouchPhase.Moved && _touch.phase != TouchPhase.Stationary)
             {
                 
-                // Only a gesture that sent no swipe reports a touch on release.
-                if (!sentVertical && !sentHorizontal)
+                // Only a gesture that sent no swipe, and no touch while held, reports a touch on
+                // release.
+                if (!sentVertical && !sentHorizontal && !swipeEnd)
                 {
                     var _inputRay = mainCamera.ScreenPointToRay(_touch.position);
                     RaycastHit _hit;

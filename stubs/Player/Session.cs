@@ -58,7 +58,7 @@ namespace Player
             Report();
         }
 
-        public const string Usage = "wait S | tap NAME | tap X Y | hold NAME S | swipe left|right|up|down | drag X1 Y1 X2 Y2 | key escape | pause | resume | show | quit";
+        public const string Usage = "wait S | tap NAME | tap X Y | hold NAME S | hold X Y S | swipe left|right|up|down | drag X1 Y1 X2 Y2 | key escape | pause | resume | show | quit";
 
         private void Run( string[] w )
         {
@@ -78,7 +78,14 @@ namespace Player
                     }
                     break;
                 case "hold":
-                    PressCollider( w[1], Number( w[2] ) );
+                    if ( w.Length == 4 && IsNumber( w[1] ) )
+                    {
+                        Press( new Vector2( Number( w[1] ), Number( w[2] ) ), Number( w[3] ) );
+                    }
+                    else
+                    {
+                        PressCollider( w[1], Number( w[2] ) );
+                    }
                     break;
                 case "swipe":
                     Swipe( w[1] );

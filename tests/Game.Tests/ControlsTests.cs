@@ -26,6 +26,8 @@ namespace GameTests
         [InlineData( 0, "swipe right", Direction.Right )]
         // A tap on the board at (3, 3), to the snake's left; a swipe, with no turn at its touch-down.
         [InlineData( 1, "tap 185 707", Direction.Left )]
+        // Held past the tap window, the same point is one touch, not a second one while held.
+        [InlineData( 1, "hold 185 707 0.5", Direction.Left )]
         [InlineData( 1, "swipe right", Direction.Right )]
         // A tap on the left half turns to the snake's own left: heading down, that is right.
         [InlineData( 2, "tap 100 640", Direction.Right )]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using BxLib.BxAds;
 using Player;
 using UnityEngine;
@@ -130,6 +131,29 @@ namespace GameTests
             PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -25 ).ToString() );
             Boot( 3 );
             Assert.True( GUIManager.instance.isDailyRewardShowing );
+        }
+
+        // The times are kept in one form whatever the phone's region: after a first launch, which
+        // starts the daily reward's day, a new region at the next launch reads that same time.
+        [Fact]
+        public void TheDailyRewardTimeOutlivesAChangeOfRegion()
+        {
+            CultureInfo region = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo( "th-TH" );
+                Play.Returning( 3 );
+                Engine.Reset();
+                PlayerPrefs.path = prefsPath;
+                CultureInfo.CurrentCulture = new CultureInfo( "en-US" );
+                Play.Returning( 3 );
+                Assert.False( GUIManager.instance.isDailyRewardShowing );
+                Assert.InRange( PrefsManager.instance.GetLastTime(), DateTime.Now.AddMinutes( -1 ), DateTime.Now );
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = region;
+            }
         }
 
         // ---- 3. ad rewards ----
