@@ -133,7 +133,10 @@ public class CameraChanger : MonoBehaviour
                 cameraFollow.SetCamera(cameraSettings[currentCamera].position, cameraSettings[currentCamera].eulerRotation, cameraSettings[currentCamera].followRotation);
             }
 
-            textMesh.text = "CAM " + currentCamera.ToString("n0");
+            if (textMesh != null)
+            {
+                textMesh.text = "CAM " + currentCamera.ToString("n0");
+            }
         }
     }
     #endregion

@@ -84,8 +84,8 @@ public class CarouselController : MonoBehaviour, IBXListener
 
     /// <summary>
     /// This runs after any rewarded ad closes. The reward is applied only when GetAdReward returns
-    /// 1, the code set by SetAdReward(1) before the ad was shown; the wait flag is cleared in every
-    /// case.
+    /// 1, the code set by SetAdReward(1) before the ad was shown; the buttons are refreshed and the
+    /// wait flag is cleared in every case.
     /// </summary>
     void IBXListener.onAdRewardedClosed()
     {
@@ -111,24 +111,23 @@ public class CarouselController : MonoBehaviour, IBXListener
                     charaMesh.sharedMaterial = baseMaterial;
                 }
             }
+        }
 
-            // This indexes _charaProducts directly, which assumes the selection is not one of the
-            // locked entries appended after the products.
-            bool boughtSelected = _charaProducts[selectedIndex].IsBought();
-            bool adSelected = PrefsManager.instance.AdCharactersAvailable.Contains(_characters[selectedIndex].name) &&
-                              !boughtSelected && BxAds.GetInstance().IsRewardedAdAvailableToShow();
-            if (boughtSelected)
-            {
-                CharaSelectController.SetButton(1);
-            }
-            else if (adSelected)
-            {
-                CharaSelectController.SetButton(2);
-            }
-            else
-            {
-                CharaSelectController.SetButton(0);
-            }
+        // Locked entries (index past the products) count as not bought.
+        bool boughtSelected = selectedIndex < _charaProducts.Length && _charaProducts[selectedIndex].IsBought();
+        bool adSelected = PrefsManager.instance.AdCharactersAvailable.Contains(_characters[selectedIndex].name) &&
+                          !boughtSelected && BxAds.GetInstance().IsRewardedAdAvailableToShow();
+        if (boughtSelected)
+        {
+            CharaSelectController.SetButton(1);
+        }
+        else if (adSelected)
+        {
+            CharaSelectController.SetButton(2);
+        }
+        else
+        {
+            CharaSelectController.SetButton(selectedIndex < _charaProducts.Length ? 0 : 10);
         }
 
         _charaLabel.UpdateCharCount(SnakeStore.instance.GetCharacterOwnedCount(), _charaProducts.Length);
@@ -680,9 +679,8 @@ public class CarouselController : MonoBehaviour, IBXListener
                 charaMesh.sharedMaterial = baseMaterial;
             }
 
-            // Indexes _charaProducts without a bounds check, the same as the other purchase
-            // callbacks.
-            bool boughtSelected = _charaProducts[selectedIndex].IsBought();
+            // Locked entries (index past the products) count as not bought.
+            bool boughtSelected = selectedIndex < _charaProducts.Length && _charaProducts[selectedIndex].IsBought();
             bool adSelected = PrefsManager.instance.AdCharactersAvailable.Contains(_characters[selectedIndex].name) &&
                               !boughtSelected && BxAds.GetInstance().IsRewardedAdAvailableToShow();
             if (boughtSelected)
@@ -695,7 +693,7 @@ public class CarouselController : MonoBehaviour, IBXListener
             }
             else
             {
-                CharaSelectController.SetButton(0);
+                CharaSelectController.SetButton(selectedIndex < _charaProducts.Length ? 0 : 10);
             }
         }
 
@@ -707,9 +705,9 @@ public class CarouselController : MonoBehaviour, IBXListener
     {
         if (success)
         {
-            // The prize shows the character that is currently selected, which can differ from
-            // _purchasedCharaName if the user scrolled while the purchase was pending.
-            GUIManager.instance.ShowPrize(1, _characters[selectedIndex].name, false, "New_char");
+            // The prize shows the character that was bought, even if the user scrolled while the
+            // purchase was pending.
+            GUIManager.instance.ShowPrize(1, _purchasedCharaName, false, "New_char");
 
             foreach (Transform character in _characters)
             {
@@ -726,7 +724,7 @@ public class CarouselController : MonoBehaviour, IBXListener
                 }
             }
 
-            bool boughtSelected = _charaProducts[selectedIndex].IsBought();
+            bool boughtSelected = selectedIndex < _charaProducts.Length && _charaProducts[selectedIndex].IsBought();
             bool adSelected = PrefsManager.instance.AdCharactersAvailable.Contains(_characters[selectedIndex].name) &&
                               !boughtSelected && BxAds.GetInstance().IsRewardedAdAvailableToShow();
             if (boughtSelected)
@@ -739,7 +737,7 @@ public class CarouselController : MonoBehaviour, IBXListener
             }
             else
             {
-                CharaSelectController.SetButton(0);
+                CharaSelectController.SetButton(selectedIndex < _charaProducts.Length ? 0 : 10);
             }
         }
 

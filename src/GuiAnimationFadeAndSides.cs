@@ -157,21 +157,21 @@ public class GuiAnimationFadeAndSides : GUIAnimationController
                     // Moves the panel past the left edge by half the screen width plus the gap
                     // between its pivot and its right-most edge. With width 8, x 2 and
                     // bounds.max.x 5, the hidden x is -(8 + 3) = -11.
-                    Vector3 leftDirection = Vector3.left * (cameraDimensions.x + Mathf.Abs((Mathf.Abs(goArray[i].transform.localPosition.x) - Mathf.Abs(bounds.max.x))));
+                    Vector3 leftDirection = Vector3.left * (cameraDimensions.x + Mathf.Abs(goArray[i].transform.localPosition.x - bounds.max.x));
                     vectorArray[i, 1] = new Vector3(leftDirection.x, goArray[i].transform.localPosition.y, goArray[i].transform.localPosition.z);
                     break;
                 case Direction.right:
-                    Vector3 rightDirection = Vector3.right * (cameraDimensions.x + Mathf.Abs((Mathf.Abs(goArray[i].transform.localPosition.x) - Mathf.Abs(bounds.min.x))));
+                    Vector3 rightDirection = Vector3.right * (cameraDimensions.x + Mathf.Abs(goArray[i].transform.localPosition.x - bounds.min.x));
                     vectorArray[i, 1] = new Vector3(rightDirection.x, goArray[i].transform.localPosition.y, goArray[i].transform.localPosition.z);
                     break;
                 case Direction.up:
                     // Same for the vertical edges, using half the height and the panel's bottom
                     // edge; y and z are kept and only this axis changes.
-                    Vector3 upDirection = Vector3.up * (cameraDimensions.y + Mathf.Abs((Mathf.Abs(goArray[i].transform.localPosition.y) - Mathf.Abs(bounds.min.y))));
+                    Vector3 upDirection = Vector3.up * (cameraDimensions.y + Mathf.Abs(goArray[i].transform.localPosition.y - bounds.min.y));
                     vectorArray[i, 1] = new Vector3(goArray[i].transform.localPosition.x, upDirection.y, goArray[i].transform.localPosition.z);
                     break;
                 case Direction.down:
-                    Vector3 downDirection = Vector3.down * (cameraDimensions.y + Mathf.Abs((Mathf.Abs(goArray[i].transform.localPosition.y) - Mathf.Abs(bounds.max.y))));
+                    Vector3 downDirection = Vector3.down * (cameraDimensions.y + Mathf.Abs(goArray[i].transform.localPosition.y - bounds.max.y));
                     vectorArray[i, 1] = new Vector3(goArray[i].transform.localPosition.x, downDirection.y, goArray[i].transform.localPosition.z);
                     break;
             }

@@ -87,11 +87,11 @@ public class GuiAnimationScrollSign : GUIAnimationController
                 case Direction.Left:
                     // Half the screen width plus the gap between the pivot's x and the panel's far
                     // edge. With width 8, x 0 and bounds.max.x 3, the hidden x is -11.
-                    Vector3 leftDirection = Vector3.left * (cameraDimensions.x + Mathf.Abs((Mathf.Abs(goArray[i].transform.localPosition.x) - Mathf.Abs(bounds.max.x))));
+                    Vector3 leftDirection = Vector3.left * (cameraDimensions.x + Mathf.Abs(goArray[i].transform.localPosition.x - bounds.max.x));
                     vectorArray[i] = new Vector3(leftDirection.x, goArray[i].transform.localPosition.y, goArray[i].transform.localPosition.z);
                     break;
                 case Direction.Right:
-                    Vector3 rightDirection = Vector3.right * (cameraDimensions.x + Mathf.Abs((Mathf.Abs(goArray[i].transform.localPosition.x) - Mathf.Abs(bounds.min.x))));
+                    Vector3 rightDirection = Vector3.right * (cameraDimensions.x + Mathf.Abs(goArray[i].transform.localPosition.x - bounds.min.x));
                     vectorArray[i] = new Vector3(rightDirection.x, goArray[i].transform.localPosition.y, goArray[i].transform.localPosition.z);
                     break;
             }

@@ -106,19 +106,19 @@ public class GuiAnimationSides : GUIAnimationController
                     // Example: pivot x = -3 and bounds.max.x = -1 give a target x of -(8 + 2) =
                     // -10 with a half-width of 8. Bounds are in world space, but the pivot
                     // position is local.
-                    Vector3 moveVector = Vector3.left * (screenHalf.x + Mathf.Abs(Mathf.Abs(goArray[i].transform.localPosition.x) - Mathf.Abs(bounds.max.x)));
+                    Vector3 moveVector = Vector3.left * (screenHalf.x + Mathf.Abs(goArray[i].transform.localPosition.x - bounds.max.x));
                     vectorArray[i, 1] = new Vector3(moveVector.x, goArray[i].transform.localPosition.y, goArray[i].transform.localPosition.z);
                     break;
                 case Direction.right:
-                    moveVector = Vector3.right * (screenHalf.x + Mathf.Abs(Mathf.Abs(goArray[i].transform.localPosition.x) - Mathf.Abs(bounds.min.x)));
+                    moveVector = Vector3.right * (screenHalf.x + Mathf.Abs(goArray[i].transform.localPosition.x - bounds.min.x));
                     vectorArray[i, 1] = new Vector3(moveVector.x, goArray[i].transform.localPosition.y, goArray[i].transform.localPosition.z);
                     break;
                 case Direction.up:
-                    moveVector = Vector3.up * (screenHalf.y + Mathf.Abs(Mathf.Abs(goArray[i].transform.localPosition.y) - Mathf.Abs(bounds.max.y)));
+                    moveVector = Vector3.up * (screenHalf.y + Mathf.Abs(goArray[i].transform.localPosition.y - bounds.min.y));
                     vectorArray[i, 1] = new Vector3(goArray[i].transform.localPosition.x, moveVector.y, goArray[i].transform.localPosition.z);
                     break;
                 case Direction.down:
-                    moveVector = Vector3.down * (screenHalf.y + Mathf.Abs(Mathf.Abs(goArray[i].transform.localPosition.y) - Mathf.Abs(bounds.max.y)));
+                    moveVector = Vector3.down * (screenHalf.y + Mathf.Abs(goArray[i].transform.localPosition.y - bounds.max.y));
                     vectorArray[i, 1] = new Vector3(goArray[i].transform.localPosition.x, moveVector.y, goArray[i].transform.localPosition.z);
                     break;
             }

@@ -156,7 +156,7 @@ public class GuiScaler : MonoBehaviour
 							{
 								// Materials whose name contains "DepthMask" and transforms in
 								// toIgnore are left out of the measured size.
-								if (!rend[i].material.name.Contains ("DepthMask"))
+								if (!rend[i].sharedMaterial.name.Contains ("DepthMask"))
 								{
 									if (guiComp.toIgnore == null || !guiComp.toIgnore.Contains (rend[i].transform))
 									{
@@ -167,7 +167,7 @@ public class GuiScaler : MonoBehaviour
                             }
 							else
 							{
-								if (!rend[i].material.name.Contains ("DepthMask"))
+								if (!rend[i].sharedMaterial.name.Contains ("DepthMask"))
 								{
 									if (guiComp.toIgnore == null || !guiComp.toIgnore.Contains (rend[i].transform))
 									{
@@ -180,9 +180,14 @@ public class GuiScaler : MonoBehaviour
                         // Fit factor for the tighter axis. Example: a 4×2 rect around 8×1 content
                         // gives min(0.5, 2) = 0.5.
                         float bestScale = Mathf.Min(boundBox.size.x / newBounds.size.x, boundBox.size.y / newBounds.size.y);
-                        // shareScale has priority over scaleUp and fillHorizontal. The scale is
-                        // only collected here and applied in the second pass.
-                        if (guiComp.shareScale)
+                        // Nothing measured leaves the scale alone. shareScale has priority over
+                        // scaleUp and fillHorizontal. The scale is only collected here and applied
+                        // in the second pass.
+                        if (newBounds.size.x == 0 || newBounds.size.y == 0)
+                        {
+                            Debug.LogFormat("Error. Superbounds size is {0}", newBounds.size.ToString());
+                        }
+                        else if (guiComp.shareScale)
                         {
                             minScaleFactor = Mathf.Min(minScaleFactor, bestScale);
                         }
@@ -190,7 +195,9 @@ public class GuiScaler : MonoBehaviour
 						{
                             if (!guiComp.keepAspect)
                             {
-                                Vector3 newScale = new Vector3(boundBox.size.x / newBounds.size.x, boundBox.size.y / newBounds.size.y, 1.0f);
+                                // The measured bounds already carry the pivot's scale, so the ratios
+                                // multiply it.
+                                Vector3 newScale = Vector3.Scale(guiComp.pivot.localScale, new Vector3(boundBox.size.x / newBounds.size.x, boundBox.size.y / newBounds.size.y, 1.0f));
                                 if (!guiComp.scaleZ)
                                 {
                                     newScale.z = guiComp.pivot.localScale.z;
@@ -204,7 +211,7 @@ public class GuiScaler : MonoBehaviour
                             else
                             {
 								float scalar = Mathf.Min(boundBox.size.x / newBounds.size.x, boundBox.size.y / newBounds.size.y);
-								Vector3 newScale = new Vector3(scalar, scalar, 1.0f);
+								Vector3 newScale = guiComp.pivot.localScale * scalar;
 								if (!guiComp.scaleZ)
 								{
 									newScale.z = guiComp.pivot.localScale.z;
@@ -218,7 +225,7 @@ public class GuiScaler : MonoBehaviour
 						}
                         else if (guiComp.fillHorizontal)
                         {
-                            Vector3 newScale = new Vector3(boundBox.size.x / newBounds.size.x, guiComp.pivot.localScale.y, 1.0f);
+                            Vector3 newScale = new Vector3(guiComp.pivot.localScale.x * boundBox.size.x / newBounds.size.x, guiComp.pivot.localScale.y, 1.0f);
 
                             // Scales y by the same ratio as x, which keeps the current proportions
                             // while filling the width.
@@ -236,7 +243,7 @@ public class GuiScaler : MonoBehaviour
                         }
                         else if (bestScale > 0.0f && bestScale < 1.0f)
 						{
-							Vector3 newScale = Vector3.one * bestScale;
+							Vector3 newScale = guiComp.pivot.localScale * bestScale;
 							if (!guiComp.scaleZ)
 							{
 								newScale.z = guiComp.pivot.localScale.z;
@@ -274,7 +281,9 @@ public class GuiScaler : MonoBehaviour
                         {
                             if (newBounds.size.x != 0 && newBounds.size.y != 0)
                             {
-                                Vector3 newScale = new Vector3(boundBox.size.x / newBounds.size.x, boundBox.size.y / newBounds.size.y, 1.0f);
+                                // Stretched only to fill with scaleUp and no keepAspect; otherwise the
+                                // tighter axis' factor applies to both.
+                                Vector3 newScale = Vector3.Scale(guiComp.pivot.localScale, guiComp.scaleUp && !guiComp.keepAspect ? new Vector3(boundBox.size.x / newBounds.size.x, boundBox.size.y / newBounds.size.y, 1.0f) : Vector3.one * bestScale);
                                 if (!guiComp.scaleZ)
                                 {
                                     newScale.z = guiComp.pivot.localScale.z;
@@ -302,7 +311,7 @@ public class GuiScaler : MonoBehaviour
                     {
                         if (guiComp.shareScale)
                         {
-                            Vector3 newScale = Vector3.one * minScaleFactor;
+                            Vector3 newScale = guiComp.pivot.localScale * minScaleFactor;
                             if (!guiComp.scaleZ)
                             {
                                 newScale.z = guiComp.pivot.localScale.z;

@@ -15,6 +15,9 @@ public class MoneyLabelListener : MonoBehaviour {
             yield return null;
         }
 
+        // Subscribes here when OnEnable found no store; taking it off first keeps one subscription.
+        SnakeStore.instance.OnCashChanged -= OnCashChanged;
+        SnakeStore.instance.OnCashChanged += OnCashChanged;
         moneyLabel.SetLabel(
             0,
             SnakeStore.instance.FindCurrency("cash").stock.ToString("n0"),
@@ -23,9 +26,11 @@ public class MoneyLabelListener : MonoBehaviour {
     }
 
     void OnEnable() {
-        // Assumes the store already exists when the component is enabled; OnDisable checks for
-        // null because the store may be destroyed first at shutdown.
-        SnakeStore.instance.OnCashChanged += OnCashChanged;
+        // The store may not exist yet when the component is enabled, and Start subscribes once it
+        // does; OnDisable checks for null because the store may be destroyed first at shutdown.
+        if (SnakeStore.instance != null) {
+            SnakeStore.instance.OnCashChanged += OnCashChanged;
+        }
     }
 
     void OnDisable() {

@@ -20,6 +20,14 @@ public class PriceTag : MonoBehaviour {
 		}
 	}
 	
+	void OnDestroy()
+	{
+		if(SnakeStore.instance != null)
+		{
+			SnakeStore.instance.OnPriceFetched -= UpdatePriceTag;
+		}
+	}
+	
 	void UpdatePriceTag(IAPProduct[] products)
 	{
 		TextMesh text = GetComponent<TextMesh>();

@@ -127,6 +127,11 @@ namespace UnityEngine
             return current + delta / dist * maxDistanceDelta;
         }
 
+        public static Vector3 Scale( Vector3 a, Vector3 b )
+        {
+            return new Vector3( a.x * b.x, a.y * b.y, a.z * b.z );
+        }
+
         public static Vector3 Min( Vector3 lhs, Vector3 rhs )
         {
             return new Vector3( Mathf.Min( lhs.x, rhs.x ), Mathf.Min( lhs.y, rhs.y ), Mathf.Min( lhs.z, rhs.z ) );
