@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using BxLib.Store;
 using UnityEngine;
@@ -22,7 +23,7 @@ namespace GameTests
         private static Play SelectionOwningCthulhu()
         {
             PlayerPrefs.SetInt( "StoreCharOwned_Cthulhu", 1 );
-            PlayerPrefs.SetString( "LastCharSelectAdTime", DateTime.Now.ToString() );
+            PlayerPrefs.SetString( "LastCharSelectAdTime", DateTime.Now.ToString( CultureInfo.InvariantCulture ) );
             return Selection();
         }
 

@@ -17,7 +17,7 @@ namespace GameTests
         {
             if ( !PlayerPrefs.HasKey( "LastTime" ) )
             {
-                PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -1 ).ToString() );
+                PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -1 ).ToString( CultureInfo.InvariantCulture ) );
             }
             return Play.Returning( playCount );
         }
@@ -111,24 +111,24 @@ namespace GameTests
         [Fact]
         public void TheDailyRewardCreditsItsTapsAndStartsTheNextDay()
         {
-            PlayerPrefs.SetString( "LastTime", DateTime.Now.AddDays( -2 ).ToString() );
+            PlayerPrefs.SetString( "LastTime", DateTime.Now.AddDays( -2 ).ToString( CultureInfo.InvariantCulture ) );
             Play play = Boot( 3 );
             Assert.True( GUIManager.instance.isDailyRewardShowing );
 
             play.Do( "tap bt_cashing", "tap bt_cashing", "tap bt_cashing", "wait 9", "tap bt_ok", "wait 1" );
             Assert.Equal( 15f, Cash() );
             Assert.Contains( "MoneyLabel: \"15\"", play.Output );
-            Assert.True( DateTime.Parse( PlayerPrefs.GetString( "LastTime" ) ) > DateTime.Now.AddMinutes( -1 ) );
+            Assert.True( DateTime.Parse( PlayerPrefs.GetString( "LastTime" ), CultureInfo.InvariantCulture ) > DateTime.Now.AddMinutes( -1 ) );
         }
 
         [Fact]
         public void TheDailyRewardWaits24HoursAfterTheLastOne()
         {
-            PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -23 ).ToString() );
+            PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -23 ).ToString( CultureInfo.InvariantCulture ) );
             Boot( 3 );
             Assert.False( GUIManager.instance.isDailyRewardShowing );
 
-            PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -25 ).ToString() );
+            PlayerPrefs.SetString( "LastTime", DateTime.Now.AddHours( -25 ).ToString( CultureInfo.InvariantCulture ) );
             Boot( 3 );
             Assert.True( GUIManager.instance.isDailyRewardShowing );
         }
@@ -162,7 +162,7 @@ namespace GameTests
         public void TheAdOffersGiveCoinsAndANewCharacterThenCoolDown()
         {
             // The last character offer was long ago; the money offer is free at once on a new install.
-            PlayerPrefs.SetString( "LastGameOverAdTime", DateTime.Now.AddDays( -1 ).ToString() );
+            PlayerPrefs.SetString( "LastGameOverAdTime", DateTime.Now.AddDays( -1 ).ToString( CultureInfo.InvariantCulture ) );
             Play play = Boot();
             PlayARound( play );
             play.Do( "tap bt_offer_money", "wait 0.5", "tap bt_ok", "wait 0.5" );
