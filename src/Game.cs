@@ -679,7 +679,7 @@ public class Game : MonoBehaviour
 
         // Free cells are searched by scanning right and wrapping to the next row, then back to row
         // 1. After 101 probes the loop stops and the last probed cell is used.
-        while (tries <= 100 && ((int)gameMatrix[x, y].code != (int)GameObjectCode.Empty || CheckSnakePosition(x, y)))
+        while (tries <= 100 && (gameMatrix[x, y].code != GameObjectCode.Empty || CheckSnakePosition(x, y)))
         {
             tries++;
             x = x + 1;
@@ -762,7 +762,7 @@ public class Game : MonoBehaviour
 
         int tries = 0;
 
-        while (tries <= 100 && ((int)gameMatrix[x, y].code != (int) GameObjectCode.Empty || CheckSnakePosition(x, y)))
+        while (tries <= 100 && (gameMatrix[x, y].code != GameObjectCode.Empty || CheckSnakePosition(x, y)))
         {
             tries++;
             x = x + 1;
@@ -817,7 +817,7 @@ public class Game : MonoBehaviour
         // maxX / 2 (7) is kept clear of obstacles.
         for (int i = -2; i < 4; i++)
             for (int j = -2; j < 4; j++)
-                available = available && (int)gameMatrix[x + i, y + j].code == (int) GameObjectCode.Empty && !CheckSnakePosition(x + i, y + j) && x != maxX / 2;
+                available = available && gameMatrix[x + i, y + j].code == GameObjectCode.Empty && !CheckSnakePosition(x + i, y + j) && x != maxX / 2;
 
         int tries = 0;
 
@@ -842,7 +842,7 @@ public class Game : MonoBehaviour
             available = true;
             for (int i = -2; i < 4; i++)
                 for (int j = -2; j < 4; j++)
-                    available = available && (int)gameMatrix[x + i, y + j].code == (int)GameObjectCode.Empty && !CheckSnakePosition(x + i, y + j);
+                    available = available && gameMatrix[x + i, y + j].code == GameObjectCode.Empty && !CheckSnakePosition(x + i, y + j);
         }
 
 		if (available) 
@@ -859,7 +859,7 @@ public class Game : MonoBehaviour
         int x = Random.Range(1, maxX), y = Random.Range(1, maxY);
         int tries = 0;
 
-        while (tries <= 100 && ((int)gameMatrix[x, y].code != (int)GameObjectCode.Empty || CheckSnakePosition(x, y)))
+        while (tries <= 100 && (gameMatrix[x, y].code != GameObjectCode.Empty || CheckSnakePosition(x, y)))
         {
             tries++;
             x = x + 1;
@@ -891,7 +891,7 @@ public class Game : MonoBehaviour
         int x = Random.Range(1, maxX), y = Random.Range(1, maxY);
         int tries = 0;
 
-        while (tries <= 100 && ((int)gameMatrix[x, y].code != (int)GameObjectCode.Empty || CheckSnakePosition(x, y)))
+        while (tries <= 100 && (gameMatrix[x, y].code != GameObjectCode.Empty || CheckSnakePosition(x, y)))
         {
             tries++;
             x = x + 1;
@@ -1689,7 +1689,7 @@ public class Game : MonoBehaviour
         x = Mathf.Clamp(x, 0, maxX);
         y = Mathf.Clamp(y, 0, maxY);
 
-        if ((int)gameMatrix[x, y].code == (int)GameObjectCode.Empty && !CheckSnakePosition(x, y))
+        if (gameMatrix[x, y].code == GameObjectCode.Empty && !CheckSnakePosition(x, y))
         {
             gameMatrix[_movingCashPos.x, _movingCashPos.y].code = GameObjectCode.Empty;
             gameMatrix[x, y].gameObject = gameMatrix[_movingCashPos.x, _movingCashPos.y].gameObject;
@@ -2602,7 +2602,7 @@ public class Game : MonoBehaviour
                     {
                         if (i != x || j != y)
                         {
-                            if ((int)gameMatrix[i, j].code != (int)GameObjectCode.Empty && gameMatrix[i, j].code != GameObjectCode.Limit && gameMatrix[i, j].code != GameObjectCode.Obstacle)
+                            if (gameMatrix[i, j].code != GameObjectCode.Empty && gameMatrix[i, j].code != GameObjectCode.Limit && gameMatrix[i, j].code != GameObjectCode.Obstacle)
                             {
                                 if (gameMatrix[i, j].code == GameObjectCode.Food)
                                 {
