@@ -2129,7 +2129,7 @@ public class Game : MonoBehaviour
                 newPos.y = 0f;
 
                 // Little offset
-                newPos += (_theSnake.GetNode(i).gameObject.transform.forward * Mathf.Lerp(0.35f, 0, (float)i / (float)_theSnake.NodeCount));
+                newPos += (_theSnake.GetNode(i).gameObject.transform.forward * Mathf.Lerp(0.35f, 0, (float)i / _theSnake.NodeCount));
 
                 // A new node joins the snake only once its object lands on its grid cell. Until
                 // then it keeps bouncing.
@@ -2159,7 +2159,7 @@ public class Game : MonoBehaviour
             _guideList[i].transform.position = new Vector3(_theSnake.GetNode(i).position.x, 0, _theSnake.GetNode(i).position.y);
             // Alpha fades from 1 at the head towards 0.25 at the tail. Example: node 2 of 4 gets
             // alpha 0.625.
-            colorUp.a = Mathf.Lerp(1f, 0.25f, (float)i / (float)_theSnake.NodeCount);
+            colorUp.a = Mathf.Lerp(1f, 0.25f, (float)i / _theSnake.NodeCount);
             _guideList[i].color = colorUp;
         }
 
@@ -2431,22 +2431,22 @@ public class Game : MonoBehaviour
 		
         // Rarely collecting an item sets a tutorial flag. Example: 5 lightnings spawned and 0
         // grabbed gives 0 < 0.2. Coins need more than 5 spawns, the other items more than 3.
-        if(itemSpawnCount[0] > 3 && (float)itemGrabbedCount[0] / (float)itemSpawnCount[0] < 0.2f)
+        if(itemSpawnCount[0] > 3 && (float)itemGrabbedCount[0] / itemSpawnCount[0] < 0.2f)
         {
             _tutorialFlags |= TutorialFlags.LightningDodge;
         }
 		
-        if(itemSpawnCount[1] > 3 && (float)itemGrabbedCount[1] / (float)itemSpawnCount[1] < 0.2f)
+        if(itemSpawnCount[1] > 3 && (float)itemGrabbedCount[1] / itemSpawnCount[1] < 0.2f)
         {
             _tutorialFlags |= TutorialFlags.IceDodge;
         }
 		
-        if(itemSpawnCount[2] > 3 && (float)itemGrabbedCount[2] / (float)itemSpawnCount[2] < 0.2f)
+        if(itemSpawnCount[2] > 3 && (float)itemGrabbedCount[2] / itemSpawnCount[2] < 0.2f)
         {
             _tutorialFlags |= TutorialFlags.MovingCashIgnore;
         }
 
-        if(itemSpawnCount[3] > 5 && (float)itemGrabbedCount[3] / (float)itemSpawnCount[3] < 0.2f)
+        if(itemSpawnCount[3] > 5 && (float)itemGrabbedCount[3] / itemSpawnCount[3] < 0.2f)
         {
             _tutorialFlags |= TutorialFlags.CashIgnore;
         }
