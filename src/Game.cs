@@ -1006,9 +1006,6 @@ public class Game : MonoBehaviour
         // The three chances are normalised into cumulative thresholds. Example: ice 0.3, lightning
         // 0.3 and bomb 0.4 give ice for values up to 0.3, lightning up to 0.6, and bomb above
         // that.
-        float auxSum = iceSpawnChance + lightningSpawnChance + bombSpawnChance;
-        auxSum = 1.0f / auxSum;
-
         float iceSpawnValue = iceSpawnChance / (iceSpawnChance + lightningSpawnChance + bombSpawnChance);
         float lightningSpawnValue = iceSpawnValue + lightningSpawnChance / (iceSpawnChance + lightningSpawnChance + bombSpawnChance);
 
