@@ -3684,7 +3684,7 @@ public class Game : MonoBehaviour
     #endregion
 
     #region STATE MANAGEMENT
-    private void OnGameStateChanged(GameState prevState, GameState newState, Action hello = null)
+    private void OnGameStateChanged(GameState prevState, GameState newState, Action callback = null)
     {
         gameStateInitialized = true;
         if (newState == GameState.InGame)
