@@ -780,18 +780,18 @@ public class Game : MonoBehaviour
         }
 
         gameMatrix[x, y].code = GameObjectCode.Food;
-        GameObject gameObject = PrefabList.instance.GetRandomUsableCharacter(_lastFoodName);
-        _lastFoodName = gameObject.name;
+        GameObject foodPrefab = PrefabList.instance.GetRandomUsableCharacter(_lastFoodName);
+        _lastFoodName = foodPrefab.name;
 
         _foodPosition = new Vector3(x, 0, y);
-        if (gameObject != null)
+        if (foodPrefab != null)
         {
             GameObject auxEffect = Instantiate(PrefabList.instance.GetEffect(4), _foodPosition, Quaternion.identity) as GameObject;
             Destroy(auxEffect, 1);
 
-            gameMatrix[x, y].gameObject = Instantiate(gameObject, _foodPosition, Quaternion.Euler(0f, 180f, 0f)) as GameObject;
+            gameMatrix[x, y].gameObject = Instantiate(foodPrefab, _foodPosition, Quaternion.Euler(0f, 180f, 0f)) as GameObject;
             
-            gameMatrix[x, y].gameObject.name = gameObject.name;
+            gameMatrix[x, y].gameObject.name = foodPrefab.name;
             gameMatrix[x, y].gameObject.GetComponent<CharacterController>().animator.runtimeAnimatorController = _inactiveAnimationController;
         }
 
