@@ -380,12 +380,12 @@ public class Game : MonoBehaviour
         InitTable();
 		_ingameUI.gameObject.SetActive(false);
 
-        GameObject firstObj = PrefabList.instance.GetCharacter(PrefsManager.instance.GetSelectedChar());
+        GameObject characterPrefab = PrefabList.instance.GetCharacter(PrefsManager.instance.GetSelectedChar());
 
-        _lastFoodName = firstObj.name;
+        _lastFoodName = characterPrefab.name;
 
-        GameObject go = Instantiate(firstObj, new Vector3(startPosition.x, 0, startPosition.y), Quaternion.Euler(0f, 180f, 0f)) as GameObject;
-        go.name = firstObj.name;
+        GameObject go = Instantiate(characterPrefab, new Vector3(startPosition.x, 0, startPosition.y), Quaternion.Euler(0f, 180f, 0f)) as GameObject;
+        go.name = characterPrefab.name;
         go.AddComponent<Follower>();
         _theSnake = new Snake(startPosition.x, startPosition.y, go);
 
@@ -393,10 +393,10 @@ public class Game : MonoBehaviour
         // on the grid.
         for(int i = 1; i <= 2; i++)
         {
-            firstObj = PrefabList.instance.GetRandomUsableCharacter(_lastFoodName);
-            _lastFoodName = firstObj.name;
-            go = Instantiate(firstObj, new Vector3(startPosition.x, 0, startPosition.y + i), Quaternion.Euler(0f, 180f, 0f)) as GameObject;
-            go.name = firstObj.name;
+            characterPrefab = PrefabList.instance.GetRandomUsableCharacter(_lastFoodName);
+            _lastFoodName = characterPrefab.name;
+            go = Instantiate(characterPrefab, new Vector3(startPosition.x, 0, startPosition.y + i), Quaternion.Euler(0f, 180f, 0f)) as GameObject;
+            go.name = characterPrefab.name;
             go.AddComponent<Follower>();
             _theSnake.Grow(go, new PositionVector(startPosition.x, startPosition.y + i));
             _theSnake.GetNode(i).initialized = true;
