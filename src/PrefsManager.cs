@@ -367,14 +367,14 @@ public class PrefsManager : MonoBehaviour
 
         tutorialFlags = (TutorialFlags)PlayerPrefs.GetInt("TutorialFlags", (int)TutorialFlags.None);
         uiTutorialFlags = (UITutorialFlags)PlayerPrefs.GetInt("UITutorialFlags", (int)UITutorialFlags.None);
-        suicideKills = (int)PlayerPrefs.GetInt("SuicideKills", 0);
-        bombKills = (int)PlayerPrefs.GetInt("BombKills", 0);
-        lightningKills = (int)PlayerPrefs.GetInt("LightningKills", 0);
+        suicideKills = PlayerPrefs.GetInt("SuicideKills", 0);
+        bombKills = PlayerPrefs.GetInt("BombKills", 0);
+        lightningKills = PlayerPrefs.GetInt("LightningKills", 0);
         moneyCount = PlayerPrefs.GetInt("MoneyCount", 0);
-        achivSuicideUnlocked = (int)PlayerPrefs.GetInt("SuicideKillsUnlocked", 0) == 1;
-        achivBombUnlocked = (int)PlayerPrefs.GetInt("BombKillsUnlocked", 0) == 1;
-        achivLightningUnlocked = (int)PlayerPrefs.GetInt("LightningKillsUnlocked", 0) == 1;
-        achivMoneyUnlocked = (int)PlayerPrefs.GetInt("achivMoneyUnlocked", 0) == 1;
+        achivSuicideUnlocked = PlayerPrefs.GetInt("SuicideKillsUnlocked", 0) == 1;
+        achivBombUnlocked = PlayerPrefs.GetInt("BombKillsUnlocked", 0) == 1;
+        achivLightningUnlocked = PlayerPrefs.GetInt("LightningKillsUnlocked", 0) == 1;
+        achivMoneyUnlocked = PlayerPrefs.GetInt("achivMoneyUnlocked", 0) == 1;
 
         // The last five tutorial flag sets are stored as comma separated integers; empty entries
         // are skipped, so an empty string gives an empty list, while a non-numeric entry makes
@@ -719,7 +719,7 @@ public class PrefsManager : MonoBehaviour
                 if (tutorialFlagsCount[0] > 3)
                 {
                     _storedHintIndex = 0;
-                    return (int)0;
+                    return 0;
                 }
             }
             if (!DidTutorials(TutorialFlags.LightningDeath) && (it & TutorialFlags.LightningDeath) != 0)
@@ -728,7 +728,7 @@ public class PrefsManager : MonoBehaviour
                 if (tutorialFlagsCount[1] > 3)
                 {
                     _storedHintIndex = 1;
-                    return (int)1;
+                    return 1;
                 }
             }
             // The dodge and cash hints, like the death hints, count only while their tutorial has
@@ -739,7 +739,7 @@ public class PrefsManager : MonoBehaviour
                 if (tutorialFlagsCount[2] > 3)
                 {
                     _storedHintIndex = 2;
-                    return (int)2;
+                    return 2;
                 }
             }
             if (!DidTutorials(TutorialFlags.IceDodge) && (it & TutorialFlags.IceDodge) != 0)
@@ -748,7 +748,7 @@ public class PrefsManager : MonoBehaviour
                 if (tutorialFlagsCount[3] > 3)
                 {
                     _storedHintIndex = 3;
-                    return (int)3;
+                    return 3;
                 }
             }
             if (!DidTutorials(TutorialFlags.MovingCashIgnore) && (it & TutorialFlags.MovingCashIgnore) != 0)
@@ -757,7 +757,7 @@ public class PrefsManager : MonoBehaviour
                 if (tutorialFlagsCount[4] > 3)
                 {
                     _storedHintIndex = 4;
-                    return (int)4;
+                    return 4;
                 }
             }
             if (!DidTutorials(TutorialFlags.CashIgnore) && (it & TutorialFlags.CashIgnore) != 0)
@@ -766,12 +766,12 @@ public class PrefsManager : MonoBehaviour
                 if (tutorialFlagsCount[5] > 3)
                 {
                     _storedHintIndex = 5;
-                    return (int)5;
+                    return 5;
                 }
             }
         }
         _storedHintIndex = -1;
-        return (int)-1;
+        return -1;
     }
 
     public List<TutorialFlags> GetPreviousTutorialFlags()
