@@ -329,8 +329,8 @@ public class PrefsManager : MonoBehaviour
         // index 0, matching the mapping in SetLanguage.
         if (lang.Length >= 2)
         {
-            string twoDigitLang = lang.Substring(0, 2);
-            switch (twoDigitLang)
+            string twoLetterLang = lang.Substring(0, 2);
+            switch (twoLetterLang)
             {
                 case "en":
                     language = 0;
