@@ -105,7 +105,7 @@ public class HighscoreController : MonoBehaviour
             // Time per point, capped at 0.1 s. Example: score 5 gives 0.1 s per point; score 200
             // gives 0.005 s, so a frame can add several points. A score of 0 gives infinity, which
             // clamps to 0.1 and the loop never runs.
-            float rateShow = Mathf.Clamp(1.0f / (float)score, 0, 0.1f);
+            float rateShow = Mathf.Clamp(1.0f / score, 0, 0.1f);
 
             updateScoreCoroutine = StartCoroutine(UpdateScoreCoroutine(rateShow));
 
