@@ -951,7 +951,7 @@ public class GameOverController : GuiBehaviour, IBXListener
 
             {
 
-                SoundManager.instance.PlayUI(2);
+                SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
                 Camera.main.GetComponent<CameraAnimator>().ResetCamera(2f);
 
@@ -973,7 +973,7 @@ public class GameOverController : GuiBehaviour, IBXListener
 
             _waitingForRewardedAd = true;
 
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             // The button is hidden at once so it cannot be pressed twice; the layout is redone
             // when the ad closes.
@@ -1003,7 +1003,7 @@ public class GameOverController : GuiBehaviour, IBXListener
 
         {
 
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             if (_unlockableChara != null && !_waitingForRewardedAd)
 
@@ -1043,7 +1043,7 @@ public class GameOverController : GuiBehaviour, IBXListener
 
             PrefsManager.instance.noSpinCount = 0;
 
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             GameStateManager.instance.ChangeGameState(GameState.CharaSpin);
 
@@ -1061,7 +1061,7 @@ public class GameOverController : GuiBehaviour, IBXListener
 
         {
 
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             GameStateManager.instance.ChangeGameState(GameState.Paused);
 
