@@ -179,13 +179,13 @@ public class GameOverController : GuiBehaviour, IBXListener
 
 
         // A missing translation comes back as "-" or empty, so an English label is used instead.
-        string _bestScoreString = BxLib.BxAds.BxAds.GetInstance().GetLanguageValue("Best_score");
+        string bestScoreLabel = BxLib.BxAds.BxAds.GetInstance().GetLanguageValue("Best_score");
 
-        if (_bestScoreString != "-" && _bestScoreString != string.Empty)
+        if (bestScoreLabel != "-" && bestScoreLabel != string.Empty)
 
         {
 
-            maxScore.text = _bestScoreString + " " + _bestScore.ToString("n0");
+            maxScore.text = bestScoreLabel + " " + _bestScore.ToString("n0");
 
         }
 
@@ -809,9 +809,9 @@ public class GameOverController : GuiBehaviour, IBXListener
 
             {
 
-                var buttonOptions = GameObject.Find("bt_home");
+                var homeButton = GameObject.Find("bt_home");
 
-                newAlert = GUIManager.instance.ShowAlert(buttonOptions.transform, new Vector2(0.2f, 0.8f), new Vector3(-0.45f, 0.45f, 1f));
+                newAlert = GUIManager.instance.ShowAlert(homeButton.transform, new Vector2(0.2f, 0.8f), new Vector3(-0.45f, 0.45f, 1f));
 
             }
 
