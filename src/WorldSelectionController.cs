@@ -106,14 +106,14 @@ public class WorldSelectionController : GuiBehaviour
             _currentIndex = PrefsManager.instance.currentWorld;
             ChangeWorld(_currentIndex);
 
-            Game gme = FindObjectOfType<Game>();
+            Game game = FindObjectOfType<Game>();
 
             // Copy each snake node's mesh into the matching child of the map's first three
             // children, then hide the real node. Each of those three children needs at least
             // NodeCount children.
-            for (int j = 0; j < gme.snake.NodeCount; j++)
+            for (int j = 0; j < game.snake.NodeCount; j++)
             {
-                GameObject node = gme.snake.GetNode(j).gameObject;
+                GameObject node = game.snake.GetNode(j).gameObject;
 
                 for (int i = 0; i < 3; i++)
                 {
@@ -153,11 +153,11 @@ public class WorldSelectionController : GuiBehaviour
             if (worldSelectorInstance) 
                 Destroy(worldSelectorInstance);
             
-            Game gme = FindObjectOfType<Game>();
+            Game game = FindObjectOfType<Game>();
 
-            for (int j = 0; j < gme.snake.NodeCount; j++)
+            for (int j = 0; j < game.snake.NodeCount; j++)
             {
-                gme.snake.GetNode(j).gameObject.SetActive(true);
+                game.snake.GetNode(j).gameObject.SetActive(true);
             }
 
             base.SetGuiActive(value);
@@ -368,11 +368,11 @@ public class WorldSelectionController : GuiBehaviour
                     }
 
                     // Revert snake default appearance
-                    Game gme = FindObjectOfType<Game>();
+                    Game game = FindObjectOfType<Game>();
 
-                    for (int j = 0; j < gme.snake.NodeCount; j++)
+                    for (int j = 0; j < game.snake.NodeCount; j++)
                     {
-                        gme.snake.GetNode(j).gameObject.SetActive(true);
+                        game.snake.GetNode(j).gameObject.SetActive(true);
                     }
 
                     //Change world
@@ -644,11 +644,11 @@ public class WorldSelectionController : GuiBehaviour
                 Touch touch = Input.GetTouch(0);
                 if (touch.phase == TouchPhase.Began)
                 {
-                    Ray ray2 = Camera.main.ScreenPointToRay(touch.position);
+                    Ray ray = Camera.main.ScreenPointToRay(touch.position);
                    
                         RaycastHit hit;
                         // Mask 1 << 8 limits hits to colliders on layer 8.
-                        if (Physics.Raycast(ray2, out hit, Camera.main.farClipPlane,
+                        if (Physics.Raycast(ray, out hit, Camera.main.farClipPlane,
                             1 << 8))
                         {
                             lastClicked = hit.collider.name;
@@ -658,12 +658,12 @@ public class WorldSelectionController : GuiBehaviour
                 }
                 if (touch.phase == TouchPhase.Ended)
                 {
-                    Ray ray2 = Camera.main.ScreenPointToRay(touch.position);
+                    Ray ray = Camera.main.ScreenPointToRay(touch.position);
                     // A touch that began off every map collider is ignored when it ends.
                     if (lastClicked != string.Empty)
                     {
                         RaycastHit hit;
-                        if (Physics.Raycast(ray2, out hit, Camera.main.farClipPlane,
+                        if (Physics.Raycast(ray, out hit, Camera.main.farClipPlane,
                             1 << 8))
                         {
                             if (lastClicked == hit.collider.name)
