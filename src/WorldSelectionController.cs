@@ -163,7 +163,6 @@ public class WorldSelectionController : GuiBehaviour
             base.SetGuiActive(value);
         }
     }
-    #region pending work
     #region private methods
     /// <summary>
     /// Wait to exit selection world animation 
@@ -185,7 +184,6 @@ public class WorldSelectionController : GuiBehaviour
         }
     }
 
-    #endregion
     #endregion
 
     
