@@ -588,7 +588,7 @@ public class WorldSelectionController : GuiBehaviour
                      case 2:
                          textMesh.stringID = "lblWorld2Locked";
                          textMesh.UpdateText();
-                         textMesh.textMesh.text = textMesh.textMesh.text.Replace("#needed", "50");
+                         textMesh.textMesh.text = textMesh.textMesh.text.Replace("#needed", Common.world2Price.ToString("n0"));
                          textMesh.textMesh.text = textMesh.textMesh.text.Replace("#scoreIcon", string.Empty);
                          break;
                  }
