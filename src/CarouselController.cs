@@ -162,7 +162,7 @@ public class CarouselController : MonoBehaviour, IBXListener
         bool firstAdSelection = false;
         // Ads are offered only once the cooldown (charSelectionAdTime minutes since the last
         // rewarded ad) has passed.
-        bool checkedAds = DateTime.Now >= PrefsManager.instance.lastCharSelectAdTime.AddMinutes(PrefsManager.instance.charSelectionAdTime);
+        bool adCooldownPassed = DateTime.Now >= PrefsManager.instance.lastCharSelectAdTime.AddMinutes(PrefsManager.instance.charSelectionAdTime);
 
         int i = 0;
         for (i = 0; i < _charaProducts.Length; i++)
@@ -179,7 +179,7 @@ public class CarouselController : MonoBehaviour, IBXListener
             Destroy(_characters[i].GetComponentInChildren<Animator>());
             _characters[i].gameObject.AddComponent<CharaSprite>().spritePrefab = marcadorPrefab;
 
-            if (checkedAds)
+            if (adCooldownPassed)
             {
                 // The first character that can be unlocked by ad takes over the selection and
                 // locks it in. Before that happens, the saved character can still set
@@ -279,7 +279,7 @@ public class CarouselController : MonoBehaviour, IBXListener
         }
         else if (adSelected)
         {
-            if (checkedAds)
+            if (adCooldownPassed)
             {
                 CharaSelectController.SetButton(2);
             }
@@ -483,7 +483,7 @@ public class CarouselController : MonoBehaviour, IBXListener
                 bool adSelected = PrefsManager.instance.AdCharactersAvailable.Contains(_characters[i].name) &&
                                   !boughtSelected && BxAds.GetInstance().IsRewardedAdAvailableToShow() &&
                                   !_waitingForAdReward;
-                bool firstSelectionAd =
+                bool adCooldownPassed =
                     DateTime.Now >=
                     PrefsManager.instance.lastCharSelectAdTime.AddMinutes(PrefsManager.instance
                         .charSelectionAdTime);
@@ -501,7 +501,7 @@ public class CarouselController : MonoBehaviour, IBXListener
                     GameObject.Find("CharaName 2").GetComponent<MeshRenderer>().material.color = lockedColor2;
                     if (adSelected)
                     {
-                        if (firstSelectionAd)
+                        if (adCooldownPassed)
                         {
                             CharaSelectController.SetButton(2);
                         }
@@ -581,11 +581,11 @@ public class CarouselController : MonoBehaviour, IBXListener
                 else
                 {
                     allSelected = true;
-                    foreach (Product t in _charaProducts)
+                    foreach (Product product in _charaProducts)
                     {
-                        if (t.IsBought())
+                        if (product.IsBought())
                         {
-                            allSelected = allSelected && t.equipped;
+                            allSelected = allSelected && product.equipped;
                         }
                     }
                 }
