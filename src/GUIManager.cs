@@ -186,7 +186,7 @@ public class GUIManager : MonoBehaviour, IBXListener {
 	{
 		GameObject alert = Instantiate(GUIAlert);
 		AlertController alertController = alert.GetComponent<AlertController>();
-		alertController.ShowAlert(t, offset, (Vector2)ballonScale);
+		alertController.ShowAlert(t, offset, ballonScale);
 		return alert;
 	}
 
