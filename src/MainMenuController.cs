@@ -150,7 +150,7 @@ public class MainMenuController : GuiBehaviour, IBXListener {
     private void bt_galery_char_OnClick() {
         if (inputActive) {
             inputActive = false;
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
             GameStateManager.instance.ChangeGameState(GameState.CharaSelection);
         }
     }
@@ -158,7 +158,7 @@ public class MainMenuController : GuiBehaviour, IBXListener {
     private void bt_world_OnClick() {
         if (inputActive) {
             inputActive = false;
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
             Camera.main.GetComponent<CameraAnimator>().ZoomSize(11.5f, .5f);
             GameStateManager.instance.ChangeGameState(GameState.WorldSelection);
         }
@@ -167,20 +167,20 @@ public class MainMenuController : GuiBehaviour, IBXListener {
     private void bt_share_OnClick() {
         if (inputActive) {
             BxAds.GetInstance().Share("Snake Legends", BxAds.GetInstance().GetLanguageValue("shareMessage"));
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
         }
     }
 
     private void bt_config_OnClick() {
         if (inputActive) {
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
             GameStateManager.instance.ChangeGameState(GameState.Paused);
         }
     }
 
     private void bt_achievements_OnClick() {
         if (inputActive) {
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
             BxAds.GetInstance().GPShowAchievements();
         }
     }
@@ -188,7 +188,7 @@ public class MainMenuController : GuiBehaviour, IBXListener {
     private void bt_leaderboard_OnClick() {
         if (inputActive) {
             BxAds.GetInstance().GPGShowLeaderboard(Common.leaderBoardKey);
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
         }
     }
 
