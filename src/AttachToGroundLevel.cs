@@ -23,9 +23,7 @@ public class AttachToGroundLevel:MonoBehaviour
     {
        
     }
-    #region pending work
     #region private methods
-    #endregion
     #endregion
 
     #region MonoBehaviour
