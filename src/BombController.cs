@@ -65,7 +65,7 @@ public class BombController : MonoBehaviour
     /// Pausing pauses the fuse sound; returning to InGame resumes it only once timeScale is nonzero
     /// again, so the sound does not resume while the game is still frozen.
     /// </summary>
-    private void OnGameStateChanged(GameState prevState, GameState newState, Action nope = null)
+    private void OnGameStateChanged(GameState prevState, GameState newState, Action callback = null)
     {
         if (newState == GameState.Paused)
         {
@@ -89,18 +89,18 @@ public class BombController : MonoBehaviour
         // Rebuilt on every enable, so the array always matches spriteTransforms and markers are
         // rechecked against the ground each time the bomb is reused.
         this.spriteRenderers = new SpriteRenderer[this.spriteTransforms.Length];
-        int num = 0;
+        int markerIndex = 0;
 
         {
             RaycastHit raycastHit;
             foreach (Transform transform in this.spriteTransforms)
             {
-                SpriteRenderer component = transform.GetComponent<SpriteRenderer>();
+                SpriteRenderer spriteRenderer = transform.GetComponent<SpriteRenderer>();
                 // Each marker stays visible only if a ray cast from 5 units above it, reaching 6
                 // units down, hits something on layer 8 (mask 256 = 1 << 8) within 1 unit below
                 // the marker.
                 transform.gameObject.SetActive(Physics.Raycast(transform.position + Vector3.up * 5f, Vector3.down, out raycastHit, 6f, 256));
-                this.spriteRenderers[num++] = component;
+                this.spriteRenderers[markerIndex++] = spriteRenderer;
             }
         }
 
@@ -207,9 +207,8 @@ public class BombController : MonoBehaviour
 
     private void LateUpdate()
     {
-        SpriteRenderer[] array = this.spriteRenderers;
         Color color;
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in this.spriteRenderers)
         {
             color = spriteRenderer.color;
             // The alpha reaches 1 halfway through the fuse; e.g. with explosionTime 4 and 1 s
