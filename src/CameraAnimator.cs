@@ -266,7 +266,7 @@ public class CameraAnimator : MonoBehaviour
     public float GetVirtualSize()
     {
         float result = 0f;
-        float num = (float)Screen.width / (float)Screen.height;
+        float screenAspect = (float)Screen.width / Screen.height;
         if (this.camera.orthographic)
         {
             switch (this.scaleMode)
@@ -274,16 +274,16 @@ public class CameraAnimator : MonoBehaviour
                 case ScaleMode.ScaleAndCrop:
                     // Example: orthographicSize 6 on a 16:9 screen with virtualAspectRatio 1.5
                     // gives about 7.1.
-                    result = this.camera.orthographicSize * num / this.virtualAspectRatio;
+                    result = this.camera.orthographicSize * screenAspect / this.virtualAspectRatio;
                     break;
                 case ScaleMode.ScaleToFit:
-                    if (this.virtualAspectRatio <= num)
+                    if (this.virtualAspectRatio <= screenAspect)
                     {
                         result = this.camera.orthographicSize;
                     }
                     else
                     {
-                        result = this.camera.orthographicSize * num / this.virtualAspectRatio;
+                        result = this.camera.orthographicSize * screenAspect / this.virtualAspectRatio;
                     }
                     break;
                 case ScaleMode.StretchToFill:
@@ -300,22 +300,22 @@ public class CameraAnimator : MonoBehaviour
     /// </summary>
     public void FitViewport(float virtualOrthographicSize)
     {
-        float num = (float)Screen.width / (float)Screen.height;
+        float screenAspect = (float)Screen.width / Screen.height;
         if (this.camera.orthographic)
         {
             switch (this.scaleMode)
             {
                 case ScaleMode.ScaleAndCrop:
-                    this.camera.orthographicSize = virtualOrthographicSize * this.virtualAspectRatio / num;
+                    this.camera.orthographicSize = virtualOrthographicSize * this.virtualAspectRatio / screenAspect;
                     break;
                 case ScaleMode.ScaleToFit:
-                    if (this.virtualAspectRatio <= num)
+                    if (this.virtualAspectRatio <= screenAspect)
                     {
                         this.camera.orthographicSize = virtualOrthographicSize;
                     }
                     else
                     {
-                        this.camera.orthographicSize = virtualOrthographicSize * this.virtualAspectRatio / num;
+                        this.camera.orthographicSize = virtualOrthographicSize * this.virtualAspectRatio / screenAspect;
                     }
                     break;
                 case ScaleMode.StretchToFill:
