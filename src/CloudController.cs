@@ -68,26 +68,25 @@ public class CloudController : MonoBehaviour
         this._curr = UnityEngine.Random.Range(0f, 65535f);
         // Splits the 2·length width into equal slots, one per cloud, with random jitter of up to
         // half a slot; e.g. length 25 and 8 clouds gives 6.25 per slot.
-        float num = this.length * 2f / (float)this.cloudNumber;
+        float slotWidth = this.length * 2f / this.cloudNumber;
         for (int i = 0; i < this.cloudNumber; i++)
         {
-            GameObject gameObject = new GameObject();
-            gameObject.layer = base.gameObject.layer;
-            gameObject.transform.parent = base.transform;
-            gameObject.transform.rotation = Quaternion.identity;
-            this._activeClouds[i] = gameObject.AddComponent<SpriteRenderer>();
+            GameObject cloudObject = new GameObject();
+            cloudObject.layer = base.gameObject.layer;
+            cloudObject.transform.parent = base.transform;
+            cloudObject.transform.rotation = Quaternion.identity;
+            this._activeClouds[i] = cloudObject.AddComponent<SpriteRenderer>();
             this._activeClouds[i].sprite = this.cloudSprites[UnityEngine.Random.Range(0, this.cloudSprites.Length)];
-            Vector3 position = default(Vector3);
-            position = new Vector3();
+            Vector3 position = new Vector3();
             if (this.maxSpeed > 0f)
             {
-                position.x = -this.length + (float)i * num + num * 0.5f * UnityEngine.Random.value;
+                position.x = -this.length + i * slotWidth + slotWidth * 0.5f * UnityEngine.Random.value;
             }
             else
             {
-                position.x = this.length - (float)i * num - num * 0.5f * UnityEngine.Random.value;
+                position.x = this.length - i * slotWidth - slotWidth * 0.5f * UnityEngine.Random.value;
             }
-            position.y = Mathf.PerlinNoise(this._rand, (float)i * this._rand + this._curr) * this.height;
+            position.y = Mathf.PerlinNoise(this._rand, i * this._rand + this._curr) * this.height;
             if (UnityEngine.Random.value > 0.5f)
             {
                 position.y *= -1f;
@@ -96,20 +95,20 @@ public class CloudController : MonoBehaviour
             this._activeClouds[i].transform.localPosition = position;
             // Scale and speed share one noise value, so bigger clouds move faster: speed =
             // maxSpeed · scale / maxScale.
-            float num2 = Mathf.Lerp(this.minScale, this.maxScale, Mathf.PerlinNoise(this._rand, (this._curr += UnityEngine.Random.value) * (float)i));
-            Vector3 vector = Vector3.one * num2;
-            this._activeCloudSpeeds[i] = this.maxSpeed * (num2 / this.maxScale);
-            vector.x *= UnityEngine.Random.Range(this.minAspectFactor, this.maxAspectFactor);
+            float scale = Mathf.Lerp(this.minScale, this.maxScale, Mathf.PerlinNoise(this._rand, (this._curr += UnityEngine.Random.value) * i));
+            Vector3 cloudScale = Vector3.one * scale;
+            this._activeCloudSpeeds[i] = this.maxSpeed * (scale / this.maxScale);
+            cloudScale.x *= UnityEngine.Random.Range(this.minAspectFactor, this.maxAspectFactor);
             if (this.canFlipH && UnityEngine.Random.value > 0.5f)
             {
-                vector.x *= -1f;
+                cloudScale.x *= -1f;
             }
             if (this.canFlipV && UnityEngine.Random.value > 0.5f)
             {
-                vector.y *= -1f;
+                cloudScale.y *= -1f;
             }
             // globalScale applies as for a recycled cloud.
-            this._activeClouds[i].transform.localScale = vector * this.globalScale;
+            this._activeClouds[i].transform.localScale = cloudScale * this.globalScale;
             // spriteColor is a shared field and its alpha is overwritten for each cloud.
             this.spriteColor.a = UnityEngine.Random.Range(this.minAlpha, this.maxAlpha);
             this._activeClouds[i].color = this.spriteColor;
@@ -126,8 +125,7 @@ public class CloudController : MonoBehaviour
         // zooms; time must be positive or percent divides by zero.
         float targetScale = scale / this.globalScale;
         List<Vector3> actualScale = new List<Vector3>();
-        SpriteRenderer[] array = this._activeClouds;
-        foreach (SpriteRenderer spriteRenderer in array)
+        foreach (SpriteRenderer spriteRenderer in this._activeClouds)
         {
             actualScale.Add(spriteRenderer.transform.localScale);
         }
@@ -166,39 +164,38 @@ public class CloudController : MonoBehaviour
                 if (bounds.min.x > this.cameraBounds.x || this._activeClouds[i].bounds.min.y > this.cameraBounds.y)
                 {
                     this._activeClouds[i].sprite = this.cloudSprites[UnityEngine.Random.Range(0, this.cloudSprites.Length)];
-                    float num = Mathf.Lerp(this.minScale, this.maxScale, Mathf.PerlinNoise(this._rand, this._curr += UnityEngine.Random.value));
-                    Vector3 vector = Vector3.one * num;
-                    this._activeCloudSpeeds[i] = this.maxSpeed * (num / this.maxScale);
-                    vector.x *= UnityEngine.Random.Range(this.minAspectFactor, this.maxAspectFactor);
+                    float scale = Mathf.Lerp(this.minScale, this.maxScale, Mathf.PerlinNoise(this._rand, this._curr += UnityEngine.Random.value));
+                    Vector3 cloudScale = Vector3.one * scale;
+                    this._activeCloudSpeeds[i] = this.maxSpeed * (scale / this.maxScale);
+                    cloudScale.x *= UnityEngine.Random.Range(this.minAspectFactor, this.maxAspectFactor);
                     if (this.canFlipH && UnityEngine.Random.value > 0.5f)
                     {
-                        vector.x *= -1f;
+                        cloudScale.x *= -1f;
                     }
                     if (this.canFlipV && UnityEngine.Random.value > 0.5f)
                     {
-                        vector.y *= -1f;
+                        cloudScale.y *= -1f;
                     }
-                    this._activeClouds[i].transform.localScale = vector * this.globalScale;
+                    this._activeClouds[i].transform.localScale = cloudScale * this.globalScale;
                     this.spriteColor.a = UnityEngine.Random.Range(this.minAlpha, this.maxAlpha);
                     this._activeClouds[i].color = this.spriteColor;
-                    Vector3 vector2 = default(Vector3);
-                    vector2 = new Vector3();
+                    Vector3 position = new Vector3();
                     if (this.maxSpeed > 0f)
                     {
-                        vector2.x = -this.length;
+                        position.x = -this.length;
                     }
                     else
                     {
-                        vector2.x = this.length;
+                        position.x = this.length;
                     }
-                    vector2.y = this._activeClouds[i].transform.localPosition.y;
-                    vector2.z = 0f;
-                    this._activeClouds[i].transform.localPosition = vector2;
-                    vector2 = this._activeClouds[i].transform.position;
+                    position.y = this._activeClouds[i].transform.localPosition.y;
+                    position.z = 0f;
+                    this._activeClouds[i].transform.localPosition = position;
+                    position = this._activeClouds[i].transform.position;
                     // Moves the cloud back by its bounds extent so it re-enters from fully
                     // off-screen.
-                    vector2 -= base.transform.right * this._activeClouds[i].bounds.extents.magnitude;
-                    this._activeClouds[i].transform.position = vector2;
+                    position -= base.transform.right * this._activeClouds[i].bounds.extents.magnitude;
+                    this._activeClouds[i].transform.position = position;
                     continue;
                 }
             }
@@ -208,8 +205,7 @@ public class CloudController : MonoBehaviour
 
     private void OnDrawGizmosSelected()
     {
-        Matrix4x4 matrix4x = Matrix4x4.TRS(base.transform.position, base.transform.rotation, base.transform.lossyScale);
-        Gizmos.matrix = matrix4x;
+        Gizmos.matrix = Matrix4x4.TRS(base.transform.position, base.transform.rotation, base.transform.lossyScale);
         Gizmos.DrawWireCube(Vector3.zero, new Vector3(this.length * 2f, this.height * 2f, 1f));
     }
 }
