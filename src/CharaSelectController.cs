@@ -155,7 +155,7 @@ public class CharaSelectController : GuiBehaviour
     {
         if (acceptsInput && OnButtonPressed != null)
         {
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
             OnButtonPressed(buttonCode);
         }
     }
