@@ -33,17 +33,17 @@ public class DebugRenderBounds : MonoBehaviour {
 	void OnDrawGizmosSelected()
 	{
 		//Get all renderers in children, not very efficient!!!
-		MeshRenderer[] tmpbounds = GetComponentsInChildren<MeshRenderer>();
+		MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>();
 		
-		if (tmpbounds.Length > 0)
+		if (renderers.Length > 0)
 		{
 			
 			// Start the union from the first renderer so the origin is not pulled into it. With no
 			// renderers, nothing is drawn.
-			Bounds total = tmpbounds[0].bounds;
-			for (int i = 1; i < tmpbounds.Length; i++)
+			Bounds total = renderers[0].bounds;
+			for (int i = 1; i < renderers.Length; i++)
 			{
-				total.Encapsulate(tmpbounds[i].bounds);
+				total.Encapsulate(renderers[i].bounds);
 			}
 			
 			Gizmos.color = gizmoColor;
