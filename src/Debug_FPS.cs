@@ -9,7 +9,7 @@ public class Debug_FPS : MonoBehaviour
 	/// <summary>
 	/// Cache reference
 	/// </summary>
-	private TextMesh text;
+	private TextMesh textMesh;
     /// <summary>
     /// Frame counting
     /// </summary>
@@ -29,7 +29,7 @@ public class Debug_FPS : MonoBehaviour
 	/// </summary>
 	void Start()
 	{
-		text = GetComponent<TextMesh>();
+		textMesh = GetComponent<TextMesh>();
 		elapsedTime = 0;
 		elapsedTimeSum = 0f;
 
@@ -48,7 +48,7 @@ public class Debug_FPS : MonoBehaviour
 		if (elapsedTime >= 1f)
 		{
             //print text to mesh and reset timers and counters
-			text.text = "FPS: "+( FPSCount / elapsedTime).ToString("n2") +"\n" + "AVG: " + (FPSSum / (elapsedTimeSum)).ToString("n2") ;
+			textMesh.text = "FPS: "+( FPSCount / elapsedTime).ToString("n2") +"\n" + "AVG: " + (FPSSum / (elapsedTimeSum)).ToString("n2") ;
 			FPSCount = 0;
 			elapsedTime = 0;
         }	
