@@ -94,7 +94,7 @@ public class DontDestroyOnLoad : MonoBehaviour, IBXListener
             TimeSpan difference = DateTime.Now - PrefsManager.instance.GetLastTime();
             // Seconds left until the timed reward, never less than 21600 (6 hours) nor more than
             // the full reward period; e.g. 2 hours left still schedules the reminder in 6 hours.
-            int gNotification = Mathf.Clamp(
+            int notificationDelay = Mathf.Clamp(
                 (int)(Common.timeRewardSeconds - difference.TotalSeconds), 
                 21600, 
                 Common.timeRewardSeconds
@@ -102,7 +102,7 @@ public class DontDestroyOnLoad : MonoBehaviour, IBXListener
             bxAds.SetGameNotification (
                 BxAds.GetInstance().GetLanguageValue("dailyNotificationTitle"),
                 BxAds.GetInstance().GetLanguageValue("dailyNotificationMessage"),
-                gNotification, 1
+                notificationDelay, 1
             );
         }
 	}
