@@ -51,7 +51,7 @@ public class AdRewardController : MonoBehaviour {
 			_charLabel.text = prizeName;
 			
 			_prizeName = prizeName;
-			_prizeGameObject = ((GameObject)Instantiate( PrefabList.instance.GetCharacter( prizeName ) ));
+			_prizeGameObject = Instantiate( PrefabList.instance.GetCharacter( prizeName ) );
 			// The collider is removed so the preview cannot be hit by raycasts. Layer 5 is Unity's
 			// built-in UI layer, so the GUI camera renders it.
 			Destroy(_prizeGameObject.GetComponentInChildren<Collider>());

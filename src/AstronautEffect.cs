@@ -34,7 +34,7 @@ public class AstronautEffect : MonoBehaviour
             {
                 Destroy( lastAstronaut );
             }
-            lastAstronaut = (GameObject)Instantiate( astronautPrefabs [ Random.Range( 0, astronautPrefabs.Length ) ] );
+            lastAstronaut = Instantiate( astronautPrefabs [ Random.Range( 0, astronautPrefabs.Length ) ] );
             lastAstronaut.transform.position = transform.position;
             lastAstronaut.transform.localScale = Vector3.one * Random.Range( 0.3f, 0.5f );
             // Parented after setting world position, so the world position is kept.

@@ -47,7 +47,7 @@ public class DontDestroyOnLoad : MonoBehaviour, IBXListener
         else
         {
             instance = this;
-            GameObject persistantGO = (GameObject)Instantiate( persistentPrefab );
+            GameObject persistantGO = Instantiate( persistentPrefab );
             persistantGO.transform.parent = transform;
             persistantGO.transform.localPosition = Vector3.zero;
             persistantGO.transform.localRotation = Quaternion.identity;
