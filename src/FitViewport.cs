@@ -20,7 +20,7 @@ public class FitViewport : MonoBehaviour {
 		}
 
 		// Actual width to height ratio of the screen.
-		float currentAspectRatio = (float) Screen.width / (float) Screen.height;
+		float currentAspectRatio = (float) Screen.width / Screen.height;
 		if(camera.orthographic)
 		{
 			switch( scaleMode )
