@@ -33,7 +33,7 @@ public class GUIHelpController : MonoBehaviour {
 			GameObject.Destroy (t.gameObject);
 		}
 		
-		GameObject ice = (GameObject) Instantiate (PrefabList.instance.GetConsumable(0));
+		GameObject ice = Instantiate (PrefabList.instance.GetConsumable(0));
 		ice.transform.parent = icePivot;
 		ice.transform.localScale = Vector3.one;
 		ice.transform.localRotation = Quaternion.identity;
@@ -51,7 +51,7 @@ public class GUIHelpController : MonoBehaviour {
 			GameObject.Destroy (script);
 		}
 		
-		GameObject lightning = (GameObject) Instantiate (PrefabList.instance.GetConsumable(1));
+		GameObject lightning = Instantiate (PrefabList.instance.GetConsumable(1));
 		lightning.transform.parent = lightningPivot;
 		lightning.transform.localScale = Vector3.one;
 		lightning.transform.localRotation = Quaternion.identity;
@@ -66,7 +66,7 @@ public class GUIHelpController : MonoBehaviour {
 			GameObject.Destroy (script);
 		}
 		
-		GameObject bomb = (GameObject) Instantiate (PrefabList.instance.GetConsumable(2));
+		GameObject bomb = Instantiate (PrefabList.instance.GetConsumable(2));
 		bomb.transform.parent = bombPivot;
 		bomb.transform.localScale = Vector3.one;
 		bomb.transform.localRotation = Quaternion.identity;

@@ -87,7 +87,7 @@ public class GUIOptionsController : GuiBehaviour
 		}
 
 		// _controlTutorials must hold an entry for every control index, 0 to 4 here.
-		_lastTutorial = (GameObject)Instantiate(_controlTutorials[PrefsManager.instance.GetControl()]);
+		_lastTutorial = Instantiate(_controlTutorials[PrefsManager.instance.GetControl()]);
 		_lastTutorial.transform.parent = _helpContainer;
 		_lastTutorial.transform.localPosition = Vector3.zero;
 		_lastTutorial.transform.localRotation = Quaternion.identity;

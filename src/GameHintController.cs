@@ -64,37 +64,37 @@ public class GameHintController : GuiBehaviour
         // picks a random general hint.
         if (index == 0)
         {
-            lastHint = (GameObject)Instantiate(_advancedHints[0]);
+            lastHint = Instantiate(_advancedHints[0]);
             PrefsManager.instance.MarkTutorials(TutorialFlags.BombDeath);
         } 
         else if (index == 1)
         {
-            lastHint = (GameObject)Instantiate(_advancedHints[1]);
+            lastHint = Instantiate(_advancedHints[1]);
             PrefsManager.instance.MarkTutorials(TutorialFlags.LightningDeath);
         }
         else if (index == 2)
         {
-	        lastHint = (GameObject)Instantiate(_advancedHints[2]);
+	        lastHint = Instantiate(_advancedHints[2]);
 	        PrefsManager.instance.MarkTutorials(TutorialFlags.LightningDodge);
         }
         else if (index == 3)
         {
-	        lastHint = (GameObject)Instantiate(_advancedHints[3]);
+	        lastHint = Instantiate(_advancedHints[3]);
 	        PrefsManager.instance.MarkTutorials(TutorialFlags.IceDodge);
         }
         else if (index == 4)
         {
-	        lastHint = (GameObject)Instantiate(_advancedHints[4]);
+	        lastHint = Instantiate(_advancedHints[4]);
 	        PrefsManager.instance.MarkTutorials(TutorialFlags.MovingCashIgnore);
         }
         else if (index == 5)
         {
-            lastHint = (GameObject)Instantiate(_advancedHints[5]);
+            lastHint = Instantiate(_advancedHints[5]);
             PrefsManager.instance.MarkTutorials(TutorialFlags.CashIgnore);
         }
         else
         {
-            lastHint = (GameObject)Instantiate(_hints[UnityEngine.Random.Range(0, _hints.Length)]);
+            lastHint = Instantiate(_hints[UnityEngine.Random.Range(0, _hints.Length)]);
             // General hints never toggle skipArea, so it keeps whatever state it had.
             canSkip = false;
         }
