@@ -66,12 +66,11 @@ public class GuiAnimationSides : GUIAnimationController
     private void InitializeDock(GameObject[] goArray, ref Vector3[,] vectorArray, Direction direction)
     {
         vectorArray = new Vector3[goArray.Length, 2];
-        // The names are swapped: "Width" holds the vertical half-size (orthographicSize) and
-        // "Height" the horizontal one (times aspect). screenHalf.x is therefore horizontal, e.g.
-        // size 5 and aspect 1.6 give (8, 5, 0).
-        float screenHalfWidth = guiCamera.orthographicSize;
-        float screenHalfHeight = screenHalfWidth * guiCamera.aspect;
-        Vector3 screenHalf = new Vector3(screenHalfHeight, screenHalfWidth, 0.0f);
+        // The half-height is orthographicSize and the half-width that times aspect. screenHalf.x is
+        // therefore horizontal, e.g. size 5 and aspect 1.6 give (8, 5, 0).
+        float screenHalfHeight = guiCamera.orthographicSize;
+        float screenHalfWidth = screenHalfHeight * guiCamera.aspect;
+        Vector3 screenHalf = new Vector3(screenHalfWidth, screenHalfHeight, 0.0f);
 
         for (int i = 0; i < goArray.Length; i++)
         {
