@@ -83,7 +83,7 @@ public class GuiScaler : MonoBehaviour
 			// Example: orthographicSize 5 and aspect 1.6 give a half size of (8, 5) and a full
 			// size of (16, 10). A boundRect.min of (0.5, 0) then maps to x = 8 from the left edge.
 			Vector2 cameraHalfSize = new Vector2 (_guiCamera.orthographicSize * _guiCamera.aspect, _guiCamera.orthographicSize);
-			Vector2 worldBottonLeft = (Vector2)_guiCamera.transform.position - cameraHalfSize;
+			Vector2 worldBottomLeft = (Vector2)_guiCamera.transform.position - cameraHalfSize;
 			Vector2 cameraSize = cameraHalfSize * 2.0f;
 
 			if (_guiComponents != null)
@@ -105,32 +105,32 @@ public class GuiScaler : MonoBehaviour
                     switch (guiComp.pivotPosition)
 					{
                         case PivotPosition.TopLeft:
-						pivotWorldPosition = worldBottonLeft + new Vector2 (boundBox.min.x, boundBox.max.y);
+						pivotWorldPosition = worldBottomLeft + new Vector2 (boundBox.min.x, boundBox.max.y);
 						break;
                         case PivotPosition.TopCenter:
-						pivotWorldPosition = worldBottonLeft + new Vector2 (boundBox.center.x, boundBox.max.y);
+						pivotWorldPosition = worldBottomLeft + new Vector2 (boundBox.center.x, boundBox.max.y);
 						break;
                         case PivotPosition.TopRight:
-						pivotWorldPosition = worldBottonLeft + boundBox.max;
+						pivotWorldPosition = worldBottomLeft + boundBox.max;
 						break;
                         case PivotPosition.MiddleLeft:
-						pivotWorldPosition = worldBottonLeft + new Vector2 (boundBox.min.x, boundBox.center.y);
+						pivotWorldPosition = worldBottomLeft + new Vector2 (boundBox.min.x, boundBox.center.y);
 						break;
                         default:
                         case PivotPosition.MiddleCenter:
-						pivotWorldPosition = worldBottonLeft + boundBox.center;
+						pivotWorldPosition = worldBottomLeft + boundBox.center;
 						break;
                         case PivotPosition.MiddleRight:
-						pivotWorldPosition = worldBottonLeft + new Vector2 (boundBox.max.x, boundBox.center.y);
+						pivotWorldPosition = worldBottomLeft + new Vector2 (boundBox.max.x, boundBox.center.y);
 						break;
                         case PivotPosition.BottomLeft:
-						pivotWorldPosition = worldBottonLeft + boundBox.min;
+						pivotWorldPosition = worldBottomLeft + boundBox.min;
 						break;
                         case PivotPosition.BottomCenter:
-						pivotWorldPosition = worldBottonLeft + new Vector2 (boundBox.center.x, boundBox.min.y);
+						pivotWorldPosition = worldBottomLeft + new Vector2 (boundBox.center.x, boundBox.min.y);
 						break;
                         case PivotPosition.BottomRight:
-						pivotWorldPosition = worldBottonLeft + new Vector2(boundBox.max.x, boundBox.min.y);
+						pivotWorldPosition = worldBottomLeft + new Vector2(boundBox.max.x, boundBox.min.y);
 						break;
 					}
 
