@@ -42,22 +42,22 @@ public class ParticleSystemColorChanger : MonoBehaviour
     {
         // Starting at _burstRate fires the first burst on the first frame, while single emission
         // waits a full _emissionRate.
-        float _elapsedBurst = _burstRate;
-        float _elapsedRate = 0f;
-        float _elapsed = 0f;
+        float elapsedBurst = _burstRate;
+        float elapsedRate = 0f;
+        float elapsed = 0f;
 
-        while (_elapsed <= lifeTime)
+        while (elapsed <= lifeTime)
         {
-            if (_elapsedRate >= _emissionRate)
+            if (elapsedRate >= _emissionRate)
             {
-                _elapsedRate = 0f;
+                elapsedRate = 0f;
 
                 // Setting the colour before each Emit gives every particle its own random pick.
                 particleSystem.startColor = _colors[Random.Range(0, _colors.Length)];
                 particleSystem.Emit(1);
             }
 
-            if (_elapsedBurst >= _burstRate)
+            if (elapsedBurst >= _burstRate)
             {
                 // _burstQuantity is a float, so 2.5 yields three particles.
                 for(int i = 0; (i < _burstQuantity); i++)
@@ -66,12 +66,12 @@ public class ParticleSystemColorChanger : MonoBehaviour
                     particleSystem.Emit(1);
                 }
 
-                _elapsedBurst = 0f;
+                elapsedBurst = 0f;
             }
 
-            _elapsedBurst += Time.deltaTime;
-            _elapsedRate += Time.deltaTime;
-            _elapsed += Time.deltaTime;
+            elapsedBurst += Time.deltaTime;
+            elapsedRate += Time.deltaTime;
+            elapsed += Time.deltaTime;
  
             // One pass per frame caps single emission at one particle per frame.
             yield return null;
