@@ -23,16 +23,16 @@ public class GUIOptionsController : GuiBehaviour
     /// </summary>
     private void Awake()
     {
-        foreach (var item in _iOSRestoreButtons)
+        foreach (var button in _iOSRestoreButtons)
         {
-            Destroy(item);
+            Destroy(button);
         }
 
-        foreach (var rot in GetComponentsInChildren<Transform>())
+        foreach (var child in GetComponentsInChildren<Transform>())
         {
-            if (rot.name.Equals("webIcon"))
+            if (child.name.Equals("webIcon"))
             {
-                Destroy(rot.gameObject);
+                Destroy(child.gameObject);
             }
         }
 
