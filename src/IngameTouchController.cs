@@ -31,8 +31,8 @@ public class IngameTouchController : MonoBehaviour
 		{
 			if (_GUICamera == null)
 			{
-				GameObject temp = GameObject.Find("GUI Camera");
-				_GUICamera = temp.GetComponent<Camera>();
+				GameObject cameraObject = GameObject.Find("GUI Camera");
+				_GUICamera = cameraObject.GetComponent<Camera>();
 			}
 			return _GUICamera;
 		}
