@@ -108,10 +108,10 @@ public class FollowCharacterCamera: MonoBehaviour
             else
             {
                 // With no target, the snake head is looked up again each frame until it exists.
-                Snake sn = game.snake;
-                if (sn != null && sn.GetNode(0) != null && sn.GetNode(0).gameObject != null)
+                Snake snake = game.snake;
+                if (snake != null && snake.GetNode(0) != null && snake.GetNode(0).gameObject != null)
                 {
-                    target = sn.GetNode(0).gameObject.transform;
+                    target = snake.GetNode(0).gameObject.transform;
                 }
             }
         }
