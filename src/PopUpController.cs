@@ -119,7 +119,7 @@ public class PopUpController : MonoBehaviour {
         if (_inputActive) {
             // Cleared at once so a second tap during the fade cannot run the callback twice.
             _inputActive = false;
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             if (_currentCoroutine != null) {
                 StopCoroutine(_currentCoroutine);
@@ -138,7 +138,7 @@ public class PopUpController : MonoBehaviour {
     private void bt_cancel_OnClick() {
         if (_inputActive) {
             _inputActive = false;
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             if (_currentCoroutine != null) {
                 StopCoroutine(_currentCoroutine);
