@@ -132,9 +132,9 @@ public class PreGameOverController : GuiBehaviour, IBXListener
 
 
 
-            float actualScore = (float)PrefsManager.instance.GetLastScore();
+            float actualScore = PrefsManager.instance.GetLastScore();
 
-            float maxScore = (float)PrefsManager.instance.GetMaxScore();
+            float maxScore = PrefsManager.instance.GetMaxScore();
 
             if (actualScore == maxScore)
 
