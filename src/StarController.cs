@@ -26,12 +26,12 @@ public class StarController : MonoBehaviour
 
         // Splits the width into equal columns with one star each; e.g. a half width of 6 with 6
         // stars gives steps of 2.
-        float xStep = viewport.x * 2f / (float) starNumber;
+        float xStep = viewport.x * 2f / starNumber;
 
 		for(int i = 0; i < starNumber; i++)
 		{
 			//Define star
-			GameObject star = (GameObject) Instantiate(_starPrefab);
+			GameObject star = Instantiate(_starPrefab);
 			star.layer = gameObject.layer;
 			star.transform.parent = transform;
 			star.transform.rotation = Quaternion.identity;
