@@ -54,7 +54,7 @@ public class WorldController : MonoBehaviour {
 		
 		for(int i=0; i<_worldTerrains.Length; i++) {
 			
-			displayedWorlds[i] = ((GameObject)Instantiate(_worldTerrains[i]));
+			displayedWorlds[i] = Instantiate(_worldTerrains[i]);
 			displayedWorlds[i].transform.parent = transform;
 			displayedWorlds[i].transform.localPosition = Vector3.zero;
 			displayedWorlds[i].transform.localRotation = Quaternion.identity;
@@ -79,14 +79,14 @@ public class WorldController : MonoBehaviour {
 		if(index >= 0) {
 			_currentIndex = index;
 			
-			_currentWorld = ((GameObject)Instantiate(_worldTerrains[index]));
+			_currentWorld = Instantiate(_worldTerrains[index]);
 			_currentWorld.transform.parent = transform;
 			_currentWorld.transform.localPosition = Vector3.zero;
 			_currentWorld.transform.localRotation = Quaternion.identity;
 			_currentWorld.transform.localScale = Vector3.one;
 			
 			if(_currentBG == null){
-				_currentBG = ((GameObject)Instantiate(_backgrounds[index]));
+				_currentBG = Instantiate(_backgrounds[index]);
 				_currentBG.name = _backgrounds[index].name;
 				_currentBG.transform.parent = transform;
 				// Background is placed at the world origin, not relative to this transform.
@@ -100,7 +100,7 @@ public class WorldController : MonoBehaviour {
 				// existing instance and the fog is left unchanged.
 				if(_currentBG.name != _backgrounds[index].name) {
 					Destroy(_currentBG);
-					_currentBG = ((GameObject)Instantiate(_backgrounds[index]));
+					_currentBG = Instantiate(_backgrounds[index]);
 					_currentBG.name = _backgrounds[index].name;
 					_currentBG.transform.parent = transform;
 					_currentBG.transform.position = Vector3.zero;
@@ -125,7 +125,7 @@ public class WorldController : MonoBehaviour {
 	{
 		if(index >= 0) {
 			if(_currentBG == null){
-				_currentBG = ((GameObject)Instantiate(_backgrounds[index]));
+				_currentBG = Instantiate(_backgrounds[index]);
 				_currentBG.name = _backgrounds[index].name;
 				_currentBG.transform.parent = transform;
 				_currentBG.transform.position = Vector3.zero;
@@ -136,7 +136,7 @@ public class WorldController : MonoBehaviour {
 			} else {
 				if(_currentBG.name != _backgrounds[index].name) {
 					Destroy(_currentBG);
-					_currentBG = ((GameObject)Instantiate(_backgrounds[index]));
+					_currentBG = Instantiate(_backgrounds[index]);
 					_currentBG.name = _backgrounds[index].name;
 					_currentBG.transform.parent = transform;
 					_currentBG.transform.position = Vector3.zero;
