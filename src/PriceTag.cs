@@ -6,8 +6,8 @@ public class PriceTag : MonoBehaviour {
 		// check, and the label updates when they are fetched.
 		if(SnakeStore.instance.charTokenProduct.priceValue!=string.Empty)
 		{
-			TextMesh text = GetComponent<TextMesh>();
-			text.text = SnakeStore.instance.charTokenProduct.priceValue;
+			TextMesh textMesh = GetComponent<TextMesh>();
+			textMesh.text = SnakeStore.instance.charTokenProduct.priceValue;
 		}
 		else
 		{
@@ -30,7 +30,7 @@ public class PriceTag : MonoBehaviour {
 	
 	void UpdatePriceTag(IAPProduct[] products)
 	{
-		TextMesh text = GetComponent<TextMesh>();
-		text.text = SnakeStore.instance.charTokenProduct.priceValue;
+		TextMesh textMesh = GetComponent<TextMesh>();
+		textMesh.text = SnakeStore.instance.charTokenProduct.priceValue;
 	}
 }
