@@ -27,16 +27,16 @@ public class TextResize : MonoBehaviour {
 		
 		// orthographicSize is half the height, so this is the half-width, using the main camera's
 		// aspect.
-		float camWidth = GUIManager.instance.guiCamera.orthographicSize * Camera.main.aspect;
-		float camOriginPoint = GUIManager.instance.guiCamera.transform.position.x + camWidth;
-		float origMax = textMeshes[0].GetComponent<Renderer>().bounds.max.x - camOriginPoint;
+		float camHalfWidth = GUIManager.instance.guiCamera.orthographicSize * Camera.main.aspect;
+		float camRightEdge = GUIManager.instance.guiCamera.transform.position.x + camHalfWidth;
+		float overhang = textMeshes[0].GetComponent<Renderer>().bounds.max.x - camRightEdge;
 		
-		Debug.DrawRay(new Vector3(camOriginPoint, GUIManager.instance.guiCamera.transform.position.y, 0f), Vector3.up, Color.red, 1000);
+		Debug.DrawRay(new Vector3(camRightEdge, GUIManager.instance.guiCamera.transform.position.y, 0f), Vector3.up, Color.red, 1000);
 		Debug.DrawRay(textMeshes[0].GetComponent<Renderer>().bounds.max, Vector3.up, Color.yellow, 1000);
 		
-		if(origMax > 0)
+		if(overhang > 0)
 		{
-			float newScale = 1 - origMax / textWidth;
+			float newScale = 1 - overhang / textWidth;
 			foreach(TextMesh textMesh in textMeshes) {
 				textMesh.transform.localScale = Vector3.one * newScale * 0.9f;
 			}
