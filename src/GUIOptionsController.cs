@@ -105,7 +105,7 @@ public class GUIOptionsController : GuiBehaviour
 
 	private void bt_control1_OnClick()
 	{
-		SoundManager.instance.PlayUI(1);
+		SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
 
 		PrefsManager.instance.SetControl(0);
 
@@ -119,7 +119,7 @@ public class GUIOptionsController : GuiBehaviour
 
 	private void bt_control2_OnClick()
 	{
-		SoundManager.instance.PlayUI(1);
+		SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
 
 		PrefsManager.instance.SetControl(1);
 
@@ -133,7 +133,7 @@ public class GUIOptionsController : GuiBehaviour
 
 	private void bt_control3_OnClick()
 	{
-		SoundManager.instance.PlayUI(1);
+		SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
 
 		PrefsManager.instance.SetControl(2);
 
@@ -151,7 +151,7 @@ public class GUIOptionsController : GuiBehaviour
     /// </summary>
     private void bt_control4_OnClick()
     {
-        SoundManager.instance.PlayUI(1);
+        SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
 
         int selection = PrefsManager.instance.GetControl();
 
@@ -194,12 +194,12 @@ public class GUIOptionsController : GuiBehaviour
 
         MoveDown();
 
-        SoundManager.instance.PlayUI(1);
+        SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
     }
 
     private void bt_language_OnClick()
     {
-        SoundManager.instance.PlayUI(1);
+        SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
 
         // The stored value is read back after setting it, because PrefsManager may change it, for
         // example wrapping past the last language.
@@ -218,14 +218,14 @@ public class GUIOptionsController : GuiBehaviour
 
     private void bt_help_OnClick()
     {
-        SoundManager.instance.PlayUI(1);
+        SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
         _helpWindow.SetActive(true);
         MoveDown();
     }
 
 	private void bt_quality_OnClick()
 	{
-		SoundManager.instance.PlayUI(1);
+		SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_1);
 
 		int currentQualityLevel = QualitySettings.GetQualityLevel();
 		int maxQualityLevel = QualitySettings.names.Length - 1;
@@ -249,7 +249,7 @@ public class GUIOptionsController : GuiBehaviour
 		// Back is ignored while a purchase restore is flagged.
 		if(restoringPurchases) return;
 
-        SoundManager.instance.PlayUI(2);
+        SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
         MoveDown();
         GameStateManager.Back();
     }
@@ -273,7 +273,7 @@ public class GUIOptionsController : GuiBehaviour
 
     private void bt_close_help_OnClick()
     {
-        SoundManager.instance.PlayUI(2);
+        SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
         _helpWindow.SetActive(false);
     }
 

@@ -120,7 +120,7 @@ public class GameHintController : GuiBehaviour
 
     private void bt_skip_hint_OnClick()
     {
-        SoundManager.instance.PlayUI(2);
+        SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
         GUIManager.instance.ChangeGUI(GUIType.GameOver);
     }
 

@@ -61,7 +61,7 @@ public class HUDController : GuiBehaviour {
         // Pausing is blocked while pausing is disabled or the tutorial is running; the state check
         // stops a second pause from being requested when not in game.
         if (pauseEnabled && !game.tutorialMode) {
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             if (GameStateManager.instance.state == GameState.InGame) {
                 GameStateManager.instance.ChangeGameState(GameState.Paused);

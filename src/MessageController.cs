@@ -30,7 +30,7 @@ public class MessageController : MonoBehaviour {
     private void area_close_OnClick() {
         if (!GUIManager.instance.isTutorialPauseActive) {
             closing = true;
-            SoundManager.instance.PlayUI(2);
+            SoundManager.instance.PlayUI((int)AudioControl.AUDIOUI.OPTION_2);
 
             // Hidden before onClose runs, so a callback that opens a new message is not hidden
             // straight after.
