@@ -22,4 +22,4 @@ public enum GameState
 /// <summary>
 /// Callback is optional and may be null.
 /// </summary>
-public delegate void GameStateChangedDelegate(GameState newState, GameState prevState, Action callback = null);
+public delegate void GameStateChangedDelegate(GameState prevState, GameState newState, Action callback = null);
