@@ -241,10 +241,6 @@ public class GameOverController : GuiBehaviour, IBXListener
 
             BoxCollider spinButtonCollider = GameObject.Find("bt_spin").GetComponent<BoxCollider>();
 
-            Vector3 arrowPosition = spinButtonCollider.transform.position;
-
-            arrowPosition.z = -2;
-
             Color col = Color.white;
 
             col.a = 0.65f;
@@ -729,10 +725,6 @@ public class GameOverController : GuiBehaviour, IBXListener
         {
 
             BoxCollider spinButtonCollider = GameObject.Find("bt_spin").GetComponent<BoxCollider>();
-
-            Vector3 arrowPosition = spinButtonCollider.transform.position;
-
-            arrowPosition.z = -2;
 
             Color col = Color.white;
 
