@@ -182,11 +182,11 @@ public class GUIManager : MonoBehaviour, IBXListener {
 		messageWindow.SendMessage("area_close_OnClick", SendMessageOptions.DontRequireReceiver);
 	}
 
-	public GameObject ShowAlert(Transform t, Vector3 offset, Vector3 ballonScale)
+	public GameObject ShowAlert(Transform t, Vector3 offset, Vector3 balloonScale)
 	{
 		GameObject alert = Instantiate(GUIAlert);
 		AlertController alertController = alert.GetComponent<AlertController>();
-		alertController.ShowAlert(t, offset, ballonScale);
+		alertController.ShowAlert(t, offset, balloonScale);
 		return alert;
 	}
 
